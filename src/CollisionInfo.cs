@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds the two rigidbodies of a collision.
+/// </summary>
+public class CollisionInfo
+{
+	public Rigidbody2D rbA;
+	public Rigidbody2D rbB;
+}
