@@ -224,7 +224,7 @@ public class ButtonControl : MonoBehaviour, UIObject {
     void restartBattleButton() {
         _sfxControl.pitchAllHitSfx(false);
         _musicControl.fadeInMusic(0);
-        GameObject.Find("FallingItems").GetComponent<FallingItemsControl>().enabled = true;
+        GameObject.Find("FallingItems").GetComponent<Trailer>().enabled = true;
         // Undoes the pause, since timeScale stays 0 across a scene load.
         Time.timeScale = 1f;
         GameControl.paused = false;
@@ -237,7 +237,7 @@ public class ButtonControl : MonoBehaviour, UIObject {
         _musicControl.fadeInMusic(0);
         _bsControl.reset();
         GameObject.Find("TournamentController").GetComponent<TournamentControl>().reset();
-        GameObject.Find("FallingItems").GetComponent<FallingItemsControl>().enabled = true;
+        GameObject.Find("FallingItems").GetComponent<Trailer>().enabled = true;
         Time.timeScale = 1f;
         GameControl.paused = false;
         SceneManager.LoadScene("Intro");
@@ -307,7 +307,7 @@ public class ButtonControl : MonoBehaviour, UIObject {
     public void continueTournamentButton() {
         _sfxControl.pitchAllHitSfx(false);
         _musicControl.fadeInMusic(0);
-        GameObject.Find("FallingItems").GetComponent<FallingItemsControl>().enabled = true;
+        GameObject.Find("FallingItems").GetComponent<Trailer>().enabled = true;
         Time.timeScale = 1f;
         GameControl.paused = false;
         SceneManager.LoadScene("Tournament");

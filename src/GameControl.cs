@@ -59,7 +59,7 @@ public class GameControl : MonoBehaviour
 	void Awake()
 	{
 		// The falling items stay off here; nothing in this class turns them back on.
-		GameObject.Find("FallingItems").GetComponent<FallingItemsControl>().enabled = false;
+		GameObject.Find("FallingItems").GetComponent<Trailer>().enabled = false;
 		_steamControl = GameObject.Find("SteamController").GetComponent<SteamControl>();
 		_bsControl = GameObject.Find("BattleSettings").GetComponent<BattleSettingsControl>();
 		_armoryControl = GameObject.Find("ArmoryController").GetComponent<ArmoryControl>();
