@@ -13,7 +13,8 @@ using UnityEngine.UI;
 public class Host {
 	private TextWriter output;
 	private GameObject hovered; // the object the mouse is over
-	private int frameCount;
+	private string lastError; // the last error printed in this command
+	private int repeats; // how often it came again
 	private static readonly CultureInfo inv = CultureInfo.InvariantCulture;
 
 	public Host(TextWriter output) {
@@ -85,13 +86,29 @@ public class Host {
 		} catch (FormatException) {
 			say("error: bad number in: " + line.Trim());
 		} catch (Exception e) {
-			say("error: " + e.GetType().Name + ": " + e.Message + " " + (e.StackTrace ?? "").Split('\n')[0].Trim());
+			error(e);
 		}
+		if (repeats > 0) {
+			say("error: " + repeats + " more times");
+		}
+		lastError = null;
+		repeats = 0;
 		if (Application.quitRequested) {
 			say("quit: the game quit");
 			return false;
 		}
 		return true;
+	}
+
+	// A script's exception, as Unity logs it; the same one again in this command is only counted.
+	private void error(Exception e) {
+		string text = "error: " + e.GetType().Name + ": " + e.Message + " " + (e.StackTrace ?? "").Split('\n')[0].Trim();
+		if (text == lastError) {
+			repeats++;
+		} else {
+			say(text);
+			lastError = text;
+		}
 	}
 
 	private void say(string text) {
@@ -103,30 +120,51 @@ public class Host {
 	}
 
 	private static string num(float f) {
-		return f.ToString("0.###", inv);
+		string s = f.ToString("0.###", inv);
+		return s == "-0" ? "0" : s;
 	}
 
 	// Runs frames; the mouse stays over the hovered object (OnMouseOver each frame) while a ray would hit it.
-	private void frames(int count) {
+	// mouse runs in the first frame where Unity sends mouse events, after the Starts and before the Updates.
+	private void frames(int count, Action mouse = null) {
 		for (int i = 0; i < count && !Application.quitRequested; i++) {
-			if (hovered != null && hittable(hovered)) {
-				hovered.SendMessage("OnMouseOver");
-			} else {
-				leave();
+			Action events = () => {
+				if (hovered != null && hittable(hovered)) {
+					hovered.SendMessage("OnMouseOver");
+				} else {
+					leave();
+				}
+				mouse?.Invoke();
+				mouse = null;
+			};
+			try {
+				EngineHost.RunFrame(1f / 60f, events);
+			} catch (Exception e) {
+				error(e);
 			}
-			EngineHost.RunFrame();
-			frameCount++;
 		}
 	}
 
-	// Active, path-found object; inactive children are reached through their first active ancestor.
+	// Active, path-found object; inactive children are reached through their first active ancestor, and
+	// "NAME#N" is the Nth child of that name (from 1), for the game's many "Player(Clone)".
 	private static GameObject find(string path) {
-		GameObject go = GameObject.Find(path);
-		int cut = path.IndexOf('/');
-		if (go == null && cut > 0) {
-			GameObject root = GameObject.Find(path.Substring(0, cut));
-			Transform t = root != null ? root.transform.Find(path.Substring(cut + 1)) : null;
-			go = t != null ? t.gameObject : null;
+		GameObject go = path.Contains('#') ? null : GameObject.Find(path);
+		string[] names = path.Split('/');
+		for (int i = 0; go == null && i < names.Length && !names[i].Contains('#'); i++) {
+			GameObject root = GameObject.Find(string.Join("/", names, 0, i + 1));
+			for (int j = i + 1; root != null && j < names.Length; j++) {
+				string[] part = names[j].Split('#');
+				int n = part.Length > 1 ? int.Parse(part[1], inv) : 1;
+				Transform next = null;
+				foreach (Transform child in root.transform) {
+					if (child.name == part[0] && --n == 0) {
+						next = child;
+						break;
+					}
+				}
+				root = next != null ? next.gameObject : null;
+			}
+			go = root;
 		}
 		return go;
 	}
@@ -175,22 +213,25 @@ public class Host {
 	private void hover(string path) {
 		GameObject go = target(path);
 		if (go != null) {
-			moveTo(go);
+			frames(1, () => moveTo(go));
 			say("hover " + path + ": " + tooltip());
 		}
 	}
 
-	// Press on the object, a frame, release on it.
+	// Press on the object in one frame, release on it in the next.
 	private void click(string path) {
 		GameObject go = target(path);
 		if (go == null) {
 			return;
 		}
-		moveTo(go);
-		go.SendMessage("OnMouseDown");
-		frames(1);
-		go.SendMessage("OnMouseUp");
-		go.SendMessage("OnMouseUpAsButton");
+		frames(1, () => {
+			moveTo(go);
+			go.SendMessage("OnMouseDown");
+		});
+		frames(1, () => {
+			go.SendMessage("OnMouseUp");
+			go.SendMessage("OnMouseUpAsButton");
+		});
 		say("click " + path + ": curtain " + CurtainControl.transitionState);
 	}
 
@@ -200,20 +241,24 @@ public class Host {
 		if (go == null) {
 			return;
 		}
-		moveTo(go);
-		go.SendMessage("OnMouseDown");
+		frames(1, () => {
+			moveTo(go);
+			go.SendMessage("OnMouseDown");
+		});
 		Vector3 from = go.transform.position;
 		for (int i = 1; i <= 30; i++) {
 			Input.mousePosition = toScreen(new Vector3(Mathf.Lerp(from.x, x, Mathf.Min(i / 20f, 1)), from.y, 0));
 			frames(1);
 		}
-		go.SendMessage("OnMouseUp");
-		Vector3 mouse = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-		if (Physics2D.OverlapPointAll(mouse).Any(c => c.gameObject == go)) {
-			go.SendMessage("OnMouseUpAsButton");
-		} else {
-			leave();
-		}
+		frames(1, () => {
+			go.SendMessage("OnMouseUp");
+			Vector3 mouse = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+			if (Physics2D.OverlapPointAll(mouse).Any(c => c.gameObject == go)) {
+				go.SendMessage("OnMouseUpAsButton");
+			} else {
+				leave();
+			}
+		});
 		say("drag " + path + " to " + num(x) + ": at x " + num(go.transform.position.x) + ", " + tooltip());
 	}
 
@@ -249,7 +294,7 @@ public class Host {
 			say("error: nothing found at " + path);
 			return;
 		}
-		string line = path + ": active " + go.activeSelf + (go.activeInHierarchy ? "" : " (hidden by a parent)")
+		string line = path + ": active " + go.activeSelf + (go.activeSelf && !go.activeInHierarchy ? " (hidden by a parent)" : "")
 			+ ", position " + value(go.transform.position) + ", scale " + value(go.transform.localScale);
 		SpriteRenderer sr = go.GetComponent<SpriteRenderer>();
 		if (sr != null) {
@@ -258,10 +303,18 @@ public class Host {
 		TextMesh tm = go.GetComponent<TextMesh>();
 		Text ui = go.GetComponent<Text>();
 		if (tm != null || ui != null) {
-			line += ", text \"" + (tm != null ? tm.text : ui.text) + "\"";
+			line += ", text \"" + (tm != null ? tm.text : ui.text) + "\"" + (ui != null ? ", vertices " + ui.builtMesh.Count : "");
+		}
+		AudioSource[] sounds = go.GetComponents<AudioSource>();
+		if (sounds.Length > 0) {
+			line += ", sounds [" + string.Join(", ", sounds.Select(a => (a.isPlaying ? "playing " : "stopped ") + num(a.volume))) + "]";
+		}
+		string[] off = go.GetComponents<Behaviour>().Where(b => !b.enabled && !(b is MonoBehaviour)).Select(b => b.GetType().Name).ToArray();
+		if (off.Length > 0) {
+			line += ", switched off: " + string.Join(", ", off);
 		}
 		say(line);
-		foreach (MonoBehaviour script in go.GetComponents<MonoBehaviour>()) {
+		foreach (MonoBehaviour script in go.GetComponents<MonoBehaviour>().Where(m => !(m.GetType().Namespace ?? "").StartsWith("UnityEngine"))) {
 			FieldInfo[] fields = script.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance);
 			say("  " + script.GetType().Name + (script.enabled ? "" : " (disabled)") + ": "
 				+ string.Join(", ", fields.Select(f => f.Name + " " + value(f.GetValue(script)))));

@@ -90,18 +90,20 @@ public static partial class Scenes {
 		// Weapons: the one-handed list is the same for both hands (L copies, some right-hand only);
 		// each ranged one fires its own projectile.
 		string[] oneHanded = { "", "Sword", "Axe", "Mace", "Pistol", "Dagger", "Crossbow", "Hammer", "Club", "Spear", "Blaster", "Sickle" };
-		string[] twoHanded = { "", "Greatsword", "Wizard_Staff", "Halberd", "Warhammer", "Longbow", "Scythe", "Pike", "Musket", "Battleaxe", "Maul", "Glaive", "Cannon", "Quarterstaff" };
-		bool[] rangedR = { false, false, false, false, true, false, true, false, false, false, true, false };
-		bool[] rangedT = { false, false, true, false, false, true, false, false, true, false, false, false, true, false };
+		string[] twoHanded = { "", "Greatsword", "Wizard_Staff", "Halberd", "Warhammer", "Longbow", "Scythe", "Pike", "Musket",
+			"Battleaxe", "Maul", "Glaive", "Cannon", "Quarterstaff" };
+		int[] rangedR = { 4, 6, 10 }, rangedT = { 2, 5, 8, 12 }; // some among the default unlocks
 		armory.weaponsR = new GameObject[oneHanded.Length];
 		armory.weaponsL = new GameObject[oneHanded.Length];
 		armory.weaponsT = new GameObject[twoHanded.Length];
 		for (int i = 1; i < oneHanded.Length; i++) {
-			armory.weaponsR[i] = weapon(oneHanded[i] + "R", WeaponControl.WieldHand.RightHand, i, rangedR[i], muzzle, reloadCircle);
-			armory.weaponsL[i] = weapon(oneHanded[i] + "L", WeaponControl.WieldHand.LeftHand, i, rangedR[i], muzzle, reloadCircle);
+			bool ranged = System.Array.IndexOf(rangedR, i) >= 0;
+			armory.weaponsR[i] = weapon(oneHanded[i] + "R", WeaponControl.WieldHand.RightHand, i, ranged, muzzle, reloadCircle);
+			armory.weaponsL[i] = weapon(oneHanded[i] + "L", WeaponControl.WieldHand.LeftHand, i, ranged, muzzle, reloadCircle);
 		}
 		for (int i = 1; i < twoHanded.Length; i++) {
-			armory.weaponsT[i] = weapon(twoHanded[i], WeaponControl.WieldHand.TwoHand, i, rangedT[i], muzzle, reloadCircle);
+			bool ranged = System.Array.IndexOf(rangedT, i) >= 0;
+			armory.weaponsT[i] = weapon(twoHanded[i], WeaponControl.WieldHand.TwoHand, i, ranged, muzzle, reloadCircle);
 		}
 
 		// BattleSettings: the setup panel, the number sprites and the colour lists.
@@ -295,8 +297,8 @@ public static partial class Scenes {
 			}
 		}
 
-		// the wall-push warning above the head, shown by PlayerControl
-		GameObject icon = obj("WallPushIcon", root, 0, 3);
+		// the wall-push warning, shown by PlayerControl, moves with the torso and points at the centre
+		GameObject icon = obj("WallPushIcon", torso);
 		sprite(icon, 1, 1).sortingLayerName = "UI";
 		icon.transform.localScale = new Vector3(0.7f, 0.7f, 1);
 		icon.SetActive(false);
@@ -305,7 +307,7 @@ public static partial class Scenes {
 	}
 
 	// The cape: three hanging segments, the first ("joint_A") hooked to the torso's capePoint; each
-	// segment has an inner (team colour) and an outer outline sprite.
+	// segment has an inner (team colour), an outer and an outer_outline sprite.
 	static GameObject capePrefab() {
 		GameObject root = obj("Cape");
 		CapeControl cc = root.AddComponent<CapeControl>();
@@ -352,7 +354,7 @@ public static partial class Scenes {
 			GameObject thumb = obj("thumb", go, 0.05f, -0.3f);
 			sprite(thumb, 0.18f, 0.22f).sortingLayerName = "Player";
 			outline(thumb, 0.18f, 0.22f);
-		} else if (type == "torso" && health % 2 == 0) {
+		} else if (type == "torso" && damage % 2 == 1) {
 			GameObject front = obj("front", go, 0, -0.4f); // a belt in front
 			sprite(front, w, 0.25f).sortingLayerName = "Player";
 			outline(front, w, 0.25f);
@@ -447,9 +449,9 @@ public static partial class Scenes {
 			button(customize, opener, menus[i].function, menus[i].label, false, false, 1.2f + 2.2f * (i % 2), 3 - (i / 2)).gotoMenu = menu;
 			button(menu, "BackButton", "backButton", "Back", false, false, 1.8f, -2.8f).gotoMenu = customize;
 			if (m == "SaveMenu" || m == "LoadMenu") {
-				string kind = m.Substring(0, 4);
+				string kind = m.Substring(0, 4), label = kind == "Save" ? "Save to slot " : "Load from slot ";
 				for (int slot = 1; slot <= 3; slot++) {
-					button(menu, kind + "Slot" + slot, kind.ToLower() + "SlotButton", kind + " to slot " + slot, false, false, 1.8f, 2.2f - 1.2f * slot).gotoMenu = customize;
+					button(menu, kind + "Slot" + slot, kind.ToLower() + "SlotButton", label + slot, false, false, 1.8f, 2.2f - 1.2f * slot).gotoMenu = customize;
 				}
 			} else {
 				if (m != "BodyMenu") {
@@ -488,7 +490,8 @@ public static partial class Scenes {
 	// A controller button with a mark per controller "0" (AI) to "6"; the code shows the right one
 	// (the customize one, solo only, starts on keyboard 1).
 	static void controllerButton(GameObject menu, bool customize) {
-		GameObject go = button(menu, "ControllerButton", "controllerButton", "Change controller", false, false, customize ? -3 : 1.8f, customize ? -1 : 0.5f).gameObject;
+		GameObject go = button(menu, "ControllerButton", "controllerButton", "Change controller", false, false,
+			customize ? -3 : 1.8f, customize ? -1 : 0.5f).gameObject;
 		for (int c = 0; c <= 6; c++) {
 			sprite(obj(c.ToString(), go), 0.5f + 0.05f * c, 0.5f).gameObject.SetActive(customize && c == 1);
 		}
@@ -585,7 +588,8 @@ public static partial class Scenes {
 		string[] boxes = { "Blood", "Shadows", "WeaponTrails" };
 		bool[] shown = { bs.showBlood, bs.showShadows, bs.showWeaponTrails };
 		for (int i = 0; i < boxes.Length; i++) {
-			ButtonControl box = button(settings, boxes[i] + "Checkbox", "toggle" + boxes[i] + "Button", "Show " + boxes[i].ToLower(), false, false, -4 + 4 * i, 1);
+			ButtonControl box = button(settings, boxes[i] + "Checkbox", "toggle" + boxes[i] + "Button", "Show " + boxes[i].ToLower(),
+				false, false, -4 + 4 * i, 1);
 			box.isCheckBox = true;
 			sprite(obj("Check", box.gameObject), 0.8f, 0.8f).gameObject.SetActive(shown[i]);
 		}

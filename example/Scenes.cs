@@ -3,6 +3,7 @@
 // the Unity inspector would fill. This file holds the kit, the scene dispatch, the boot scene's
 // non-item objects and the menu scenes; Items.cs holds the items, prefabs, Battle and Tournament.
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -83,7 +84,7 @@ public static partial class Scenes {
 		return box;
 	}
 
-	// A UI text with its effects added in order.
+	// A UI text (its effects are added after it).
 	static Text text(string name, GameObject parent, string content, float x = 0, float y = 0) {
 		Text t = obj(name, parent, x, y).AddComponent<Text>();
 		t.text = content;
@@ -104,7 +105,6 @@ public static partial class Scenes {
 		cc.gamepadTextBoxes = new TextBoxControl[4];
 		for (int i = 0; i < 4; i++) {
 			GameObject cursor = obj("Cursor" + (i + 1), go, -6 + 4 * i, -9);
-			sprite(cursor, 0.5f, 0.5f);
 			cc.gamepadTextBoxes[i] = textBox("TextBox", cursor, cursor);
 		}
 		return cc;
@@ -164,7 +164,13 @@ public static partial class Scenes {
 		sfx.otherSfx = sources(obj("OtherSfx", go), 8);
 		sfx.fireSfx = sources(obj("FireSfx", go), 2);
 		sfx.propSfx = sources(obj("PropSfx", go), 4);
-		sfx.hitSfx = sources(obj("HitSfx", go), 6);
+		// A hit sound per pair of the items' materials, and a last one for any other pair.
+		string[] pairs = { "metal metal", "metal flesh", "metal wood", "metal leather", "wood flesh", "wood wood", "flesh flesh" };
+		sfx.hitSfx = sources(obj("HitSfx", go), pairs.Length + 1);
+		sfx.hitMaterialsA = pairs.Select(p => p.Split(' ')[0]).ToArray();
+		sfx.hitMaterialsB = pairs.Select(p => p.Split(' ')[1]).ToArray();
+		sfx.hitSfxNums = Enumerable.Range(0, pairs.Length).ToArray();
+		sfx.defaultHitSfx = pairs.Length;
 		GameObject buttonSounds = obj("ButtonSounds", go);
 		buttonSounds.AddComponent<ButtonSoundsControl>();
 		sources(buttonSounds, 2);
@@ -180,7 +186,6 @@ public static partial class Scenes {
 		string[] panels = { "Left", "Right", "Top", "Bottom", "Cover" };
 		for (int i = 0; i < 5; i++) {
 			tc.overlay[i] = obj("Overlay" + panels[i], tc.tutorial);
-			sprite(tc.overlay[i]).color = new Color(0, 0, 0, 0.6f);
 		}
 		tc.textPages = new GameObject[15];
 		for (int i = 0; i < 15; i++) {
@@ -226,7 +231,6 @@ public static partial class Scenes {
 		glow.glowColor = new Color(1, 0.85f, 0.3f);
 		// The credits panel, hidden until the credits button opens it.
 		GameObject credits = obj("Credits", obj("CreditsController"));
-		sprite(credits, 20, 14).color = new Color(0, 0, 0, 0.8f);
 		effect<SoftShadow>(text("Title", credits, "Credits", 0, 5), 2);
 		Text roll = text("CreditsText", credits, "A ragdoll fighting game. Made with Unity. Thanks for playing!", 0, 0);
 		roll.gameObject.AddComponent<LimitVisibleCharacters>();
@@ -249,11 +253,10 @@ public static partial class Scenes {
 		var sliders = new (string name, string function, string label, string units, int min, int max, int value)[] {
 			("MusicVolume", "musicSlider", "Music volume", "%", 0, 100, 50),
 			("SfxVolume", "sfxSlider", "Sound volume", "%", 0, 100, 50),
-			("GravityMult", "gravitySlider", "Gravity", "x", 0, 5, 1),
+			("GravityMult", "gravitySlider", "Gravity", "x", 1, 5, 1),
 			("HealthMult", "healthSlider", "Health", "x", 1, 5, 1),
 			("SpeedMult", "speedSlider", "Speed", "x", 1, 5, 1) };
 		for (int i = 0; i < sliders.Length; i++) {
-			sprite(obj(sliders[i].name + "Track", null, 0, 6 - 2 * i), 8, 0.2f);
 			GameObject go = obj(sliders[i].name, null, 0, 6 - 2 * i);
 			sprite(go, 0.6f, 1);
 			go.AddComponent<BoxCollider2D>();
@@ -299,14 +302,11 @@ public static partial class Scenes {
 	static void chests() {
 		GameObject chests = obj("Chests");
 		GameObject keyUnlock = obj("KeyUnlock", chests, -14, -5);
-		sprite(obj("Key", keyUnlock), 1, 1);
-		GameObject keyNums = obj("KeyNums", keyUnlock.transform.Find("Key").gameObject);
+		GameObject keyNums = obj("KeyNums", obj("Key", keyUnlock));
 		SpriteRenderer numA = sprite(obj("NumA", keyNums), 0.4f, 0.6f);
 		sprite(obj("NumB", keyNums), 0.4f, 0.6f);
 		keyUnlock.AddComponent<KeyNumFlash>().keyNum = numA;
-		GameObject bar = obj("ProgressBar", keyUnlock, 0, -1);
-		sprite(bar, 2, 0.3f);
-		sprite(obj("ProgressBarFill", bar), 0.05f, 0.3f);
+		obj("ProgressBarFill", obj("ProgressBar", keyUnlock, 0, -1));
 		string[] types = { "headArmors", "torsoArmors", "armArmors", "legArmors", "weaponsLR", "weaponsT" };
 		string[] labels = { "Helmet chest", "Chest armour chest", "Arm armour chest", "Leg armour chest", "One-handed weapon chest", "Two-handed weapon chest" };
 		for (int i = 0; i < types.Length; i++) {
@@ -316,11 +316,9 @@ public static partial class Scenes {
 			cc.chestType = types[i];
 			cc.goldColor = new Color(1, 0.84f, 0);
 			cc.glow = obj("Glow", go);
-			sprite(cc.glow, 3, 3);
 			cc.glow.SetActive(false);
 			cc.sparks = obj("Sparks", go).AddComponent<ParticleSystem>();
 			cc.chest = obj("Chest", go);
-			sprite(cc.chest, 2, 1.5f);
 			cc.stats = obj("Stats", go);
 			bool weapon = types[i].StartsWith("weapons");
 			foreach (string stat in weapon ? new[] { "Mass", "Melee", "Ranged" } : new[] { "Mass", "Health", "Melee" }) {
@@ -330,7 +328,6 @@ public static partial class Scenes {
 			// The counter: unlocked [ones, tens] / total [tens, ones], centred as a group.
 			GameObject count = obj("Count", go, 0, -2.45f);
 			GameObject cur = obj("Unlocked", count), total = obj("Total", count);
-			sprite(obj("Slash", count), 0.3f, 0.6f);
 			cc.curNums = new[] { sprite(obj("Ones", cur), 0.4f, 0.6f), sprite(obj("Tens", cur), 0.4f, 0.6f) };
 			cc.totalNums = new[] { sprite(obj("Tens", total), 0.4f, 0.6f), sprite(obj("Ones", total), 0.4f, 0.6f) };
 		}
@@ -338,7 +335,7 @@ public static partial class Scenes {
 
 	static void stageSelect() {
 		GameObject stages = obj("Stages");
-		sprite(obj("Selection", stages), 3.4f, 2.4f);
+		obj("Selection", stages);
 		for (int i = 0; i <= 5; i++) {
 			button(stages, "StageButton" + i, "stageButton", i < 5 ? "Stage " + (i + 1) : "Random stage", false, false, -10 + 4 * i, 2);
 		}

@@ -25,14 +25,16 @@ namespace UnityEngine {
 		// The boot scene, loaded the same way as a LoadScene at the end of a frame.
 		public static void LoadFirstScene(string name) => Load(name);
 
-		public static void RunFrame(float seconds = 1f / 60f) {
+		// inputEvents runs where Unity sends its mouse events: after the Starts, before the Updates.
+		public static void RunFrame(float seconds = 1f / 60f, Action inputEvents = null) {
 			Time.Advance(seconds);
 			foreach (MonoBehaviour mb in Scripts())
-				if (mb.awoken && !mb.started && Runs(mb)) { mb.started = true; Call(mb, "Start", none); }
+				if (mb.awoken && !mb.started && Runs(mb)) { mb.started = true; Logged(mb, "Start"); }
+			inputEvents?.Invoke();
 			foreach (MonoBehaviour mb in Scripts())
-				if (mb.started && Runs(mb)) Call(mb, "Update", none);
+				if (mb.started && Runs(mb)) Logged(mb, "Update");
 			foreach (MonoBehaviour mb in Scripts())
-				if (mb.started && Runs(mb)) Call(mb, "LateUpdate", none);
+				if (mb.started && Runs(mb)) Logged(mb, "LateUpdate");
 			foreach (var due in timedDestroys.Where(d => d.time <= Time.time).ToArray()) {
 				timedDestroys.Remove(due);
 				Object.Destroy(due.obj);
@@ -101,6 +103,12 @@ namespace UnityEngine {
 			if (m == null && args.Length > 0) { m = Method(mb.GetType(), name, 0); args = none; }
 			m?.Invoke(mb, BindingFlags.DoNotWrapExceptions, null, args, null);
 			return m != null;
+		}
+
+		// A script's error is logged, as Unity does, and the frame goes on.
+		static void Logged(MonoBehaviour mb, string name) {
+			try { Call(mb, name, none); }
+			catch (Exception e) { Console.Error.WriteLine("error in " + mb.GetType().Name + "." + name + ": " + e); }
 		}
 
 		static MethodInfo Method(Type type, string name, int parameters) {

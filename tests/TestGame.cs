@@ -1,0 +1,46 @@
+using System;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+
+// Starts the game afresh for a test, as a player would from the console host: a clean engine and
+// Steam, a save folder of its own (or the last test's, for a restart), and the boot run to the Menu.
+public static class TestGame {
+	public static StringWriter output;
+	public static Host host;
+
+	public static Host boot(bool restart = false, int frames = 300) {
+		if (!restart) {
+			string dir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+			Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dir);
+		}
+		EngineHost.Reset();
+		Steamworks.SteamAPI.Reset();
+		CurtainControl.transitionState = 0;
+		GameControl.paused = false;
+		TutorialControl.tutorialOn = false;
+		output = new StringWriter();
+		host = new Host(output);
+		host.start();
+		run("frames " + frames);
+		return host;
+	}
+
+	// Runs the commands and returns what they printed.
+	public static string run(params string[] lines) {
+		int from = output.GetStringBuilder().Length;
+		foreach (string line in lines) {
+			host.execute(line);
+		}
+		return output.ToString().Substring(from);
+	}
+
+	public static T find<T>(string path) where T : Component {
+		return GameObject.Find(path).GetComponent<T>();
+	}
+
+	// A script's private field, read as the game left it.
+	public static T field<T>(object script, string name) {
+		return (T)script.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).GetValue(script);
+	}
+}
