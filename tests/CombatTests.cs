@@ -6,40 +6,66 @@ public class CombatTests {
 	const string P1 = "Players/Player(Clone)#1", P2 = "Players/Player(Clone)#2";
 	static readonly int debris = LayerMask.NameToLayer("Debris");
 
-	// A team battle; the seed gives the first fighter (team 0) a CrossbowR and a SwordL, the second
-	// (team 1) a SpearR. By default the third and fourth fighters are removed and the second one
-	// takes off its helmet, so its head can be hit.
+	// A team battle. By default the third and fourth fighters are removed, the first (team 0) takes
+	// a right-hand weapon that fires, and the second (team 1) a right-hand weapon and no helmet.
 	static GameControl battle(params string[] setup) {
 		TestGame.boot();
 		Random.InitState(3);
 		TestGame.run("click Buttons/ModeButton", "frames 60", "click Buttons/TeamModeButton", "frames 60");
-		TestGame.run(setup.Length > 0 ? setup : new[] {
-			"click Players/PlayerSetup(Clone)#4/MainMenu/RemoveButton", "click Players/PlayerSetup(Clone)#3/MainMenu/RemoveButton",
-			"click Players/PlayerSetup(Clone)#2/MainMenu/EquipmentButton", "click Players/PlayerSetup(Clone)#2/CustomizeMenu/ArmorHeadButton",
-			"click Players/PlayerSetup(Clone)#2/ArmorHeadMenu/PreviousButton", "click Players/PlayerSetup(Clone)#2/ArmorHeadMenu/PreviousButton" });
+		if (setup.Length > 0) {
+			TestGame.run(setup);
+		} else {
+			TestGame.run("click Players/PlayerSetup(Clone)#4/MainMenu/RemoveButton", "click Players/PlayerSetup(Clone)#3/MainMenu/RemoveButton");
+			ArmoryControl armory = TestGame.find<ArmoryControl>("ArmoryController");
+			pick(1, "WeaponR", p => p.weaponRNum > 0 && armory.weaponsR[p.weaponRNum].GetComponent<WeaponControl>().projectile != null);
+			pick(2, "WeaponR", p => p.weaponRNum > 0);
+			pick(2, "ArmorHead", p => p.headArmorNum == 0);
+		}
 		TestGame.run("click Buttons/StageSelectButton", "frames 60", "click BattleButton", "frames 100");
 		return TestGame.find<GameControl>("GameController");
+	}
+
+	// Steps through the fighter's item menu in Setup until its settings hold what the test needs.
+	static void pick(int n, string menu, System.Func<PlayerSettings, bool> done) {
+		string panel = "Players/PlayerSetup(Clone)#" + n + "/";
+		PlayerSettings settings = TestGame.find<BattleSettingsControl>("BattleSettings").getPlayerSettingsArray()[n - 1];
+		TestGame.run("click " + panel + "MainMenu/EquipmentButton", "click " + panel + "CustomizeMenu/" + menu + "Button");
+		for (int i = 0; i < 15 && !done(settings); i++) {
+			TestGame.run("click " + panel + menu + "Menu/NextButton");
+		}
+		TestGame.run("click " + panel + menu + "Menu/BackButton", "click " + panel + "CustomizeMenu/BackButton");
 	}
 
 	static Transform part(GameControl game, int player, string name) {
 		return game.getPlayerAtPos(player).transform.Find(name);
 	}
 
+	static WeaponControl weapon(GameControl game, int player) {
+		return game.getPlayerAtPos(player).GetComponent<PlayerControl>().weaponHjR.GetComponent<WeaponControl>();
+	}
+
 	static int health(Transform part) {
 		return TestGame.field<int>(part.GetComponent<Target>(), "curHealth");
+	}
+
+	// The first fighter's weapon hits the second fighter's part until the part is down.
+	static void hitUntilDown(GameControl game, Transform part) {
+		for (int i = 0; i < 30 && health(part) > 0; i++) {
+			TestGame.run("hit " + P1 + "/" + weapon(game, 0).name + " " + P2 + "/" + part.name, "frames 1");
+		}
 	}
 
 	[Fact]
 	public void aWeaponHitLowersTheEnemyPartsHealthAndShowsTheDamageNumber() {
 		GameControl game = battle();
 		Transform head = part(game, 1, "head");
-		int damage = part(game, 0, "SwordL(Clone)").GetComponent<WeaponControl>().damage;
+		WeaponControl hitter = weapon(game, 0);
 
-		TestGame.run("hit " + P2 + "/head " + P1 + "/SwordL(Clone)", "frames 10");
-		Assert.Equal(head.GetComponent<HeadControl>().maxHealth - damage, health(head));
+		TestGame.run("hit " + P2 + "/head " + P1 + "/" + hitter.name, "frames 10");
+		Assert.Equal(head.GetComponent<HeadControl>().maxHealth - hitter.damage, health(head));
 		// the number floats away from the hitter, who stands on the left
 		GameObject number = GameObject.Find("DamageText(Clone)");
-		Assert.Equal(damage.ToString(), number.GetComponent<TextMesh>().text);
+		Assert.Equal(hitter.damage.ToString(), number.GetComponent<TextMesh>().text);
 		Assert.True(number.transform.position.x > head.position.x);
 	}
 
@@ -47,11 +73,11 @@ public class CombatTests {
 	public void aSameTeamHitChangesNothing() {
 		// four fighters; the third changes to the fourth's team
 		GameControl game = battle("click Players/PlayerSetup(Clone)#3/MainMenu/CapeButton");
-		GameObject third = game.getPlayerAtPos(2), fourth = game.getPlayerAtPos(3);
-		Assert.Equal(third.GetComponent<PlayerControl>().getTeamNum(), fourth.GetComponent<PlayerControl>().getTeamNum());
+		GameObject fourth = game.getPlayerAtPos(3);
+		Assert.Equal(game.getPlayerAtPos(2).GetComponent<PlayerControl>().getTeamNum(), fourth.GetComponent<PlayerControl>().getTeamNum());
 		ArmorControl helmet = fourth.GetComponentsInChildren<ArmorControl>().First(a => a.armorType == "head");
 
-		TestGame.run("hit Players/Player(Clone)#3/" + third.GetComponent<PlayerControl>().weaponHjR.name + " Players/Player(Clone)#4/" + helmet.name, "frames 1");
+		TestGame.run("hit Players/Player(Clone)#3/" + weapon(game, 2).name + " Players/Player(Clone)#4/" + helmet.name, "frames 1");
 		Assert.Equal(helmet.maxHealth, health(helmet.transform));
 		Assert.Null(GameObject.Find("DamageText(Clone)"));
 	}
@@ -59,27 +85,29 @@ public class CombatTests {
 	[Fact]
 	public void enoughHitsCutALimbAndDropItsWeapon() {
 		GameControl game = battle();
-		Transform arm = part(game, 1, "arm_r"), bracer = part(game, 1, "WoodenBracerR(Clone)"), spear = part(game, 1, "SpearR(Clone)");
+		Transform arm = part(game, 1, "arm_r");
+		Transform bracer = game.getPlayerAtPos(1).GetComponentsInChildren<ArmorControl>().First(a => a.armorType == "arm_r").transform;
+		WeaponControl held = weapon(game, 1);
 
-		// the bracer breaks at the first hit and falls off, then two hits cut the arm
-		TestGame.run("hit " + P1 + "/SwordL(Clone) " + P2 + "/WoodenBracerR(Clone)", "frames 60");
+		// the bracer takes the hits until it breaks and falls off, then the arm is cut
+		hitUntilDown(game, bracer);
+		TestGame.run("frames 60");
 		Assert.False(bracer.GetComponent<FixedJoint2D>().enabled);
 		Assert.Equal(debris, bracer.gameObject.layer);
-		TestGame.run("hit " + P1 + "/SwordL(Clone) " + P2 + "/arm_r", "frames 1", "hit " + P1 + "/SwordL(Clone) " + P2 + "/arm_r", "frames 60");
+		hitUntilDown(game, arm);
+		TestGame.run("frames 60");
 		Assert.False(arm.GetComponent<HingeJoint2D>().enabled);
 		Assert.Equal(debris, arm.gameObject.layer);
-		Assert.False(spear.GetComponent<WeaponControl>().weaponHjR.enabled);
-		Assert.Equal(debris, spear.gameObject.layer);
+		Assert.False(held.weaponHjR.enabled);
+		Assert.Equal(debris, held.gameObject.layer);
 		Assert.Equal(-1, game.getWinnerCode());
 	}
 
 	[Fact]
 	public void aHeadKillEndsATwoFighterBattleWithTheRightWinner() {
 		GameControl game = battle();
-		for (int i = 0; i < 4; i++) {
-			TestGame.run("hit " + P1 + "/SwordL(Clone) " + P2 + "/head", "frames 1");
-		}
-		Assert.Equal(0, health(part(game, 1, "head")));
+		hitUntilDown(game, part(game, 1, "head"));
+		TestGame.run("frames 1");
 		Assert.Same(game.getPlayerAtPos(0), game.getPlayerAtPos(1).GetComponent<PlayerControl>().getKilledByPlayer());
 		Assert.Equal(3, game.getWinnerCode()); // team 0 won
 		Assert.True(GameObject.Find("WinnerIcon/Team1Win").activeSelf);
@@ -90,14 +118,15 @@ public class CombatTests {
 		GameControl game = battle();
 		Transform head = part(game, 1, "head");
 		TestGame.run("button Keyboard1-Fire");
-		Transform shot = part(game, 0, "CrossbowRShot(Clone)");
+		string name = weapon(game, 0).projectile.name + "(Clone)";
+		Transform shot = part(game, 0, name);
 		int damage = shot.GetComponent<ProjectileControl>().damage;
 
-		TestGame.run("hit " + P1 + "/CrossbowRShot(Clone) " + P2 + "/head", "frames 1");
+		TestGame.run("hit " + P1 + "/" + name + " " + P2 + "/head", "frames 1");
 		Assert.Equal(head.GetComponent<HeadControl>().maxHealth - damage, health(head));
 		Assert.Equal(debris, shot.gameObject.layer);
 		// flying on as debris, it breaks on the wall: rubble, no wall sound
-		TestGame.run("hit " + P1 + "/CrossbowRShot(Clone) Walls/WallRight", "frames 1");
+		TestGame.run("hit " + P1 + "/" + name + " Walls/WallRight", "frames 1");
 		Assert.True(shot == null);
 		Assert.NotNull(GameObject.Find("RubbleEffect(Clone)"));
 		Assert.False(TestGame.find<SfxControl>("SfxController").propSfx[3].isPlaying);
