@@ -25,6 +25,7 @@ public class StartupMusicTests {
 	[Fact]
 	public void bootPlaysTheIntroThenTheMenuTrackAtTheSavedVolume() {
 		TestGame.boot(frames: 0);
+		Assert.Equal(50, PlayerPrefs.GetInt("MusicVolume")); // a first run's
 		PlayerPrefs.SetInt("MusicVolume", 80);
 		TestGame.boot(restart: true, frames: 61);
 		// Intro: a second of fading at 0.6 per second; the music fades in at 0.8 / 1.67 s
