@@ -80,8 +80,9 @@ public class StartupMusicTests {
 
 		toBattle();
 		Assert.False(trailer.enabled);
-		// the last menu item is removed 6.4 s after its spawn and none follows
-		TestGame.run("frames 300");
+		// the menu's one item (the stand-in moves nothing, so no other followed it) goes 6.4 s after
+		// its spawn in the first frame, and none follows
+		TestGame.run("frames 60");
 		Assert.Empty(container);
 		TestGame.run("button Pause", "click PauseMenu/Menu/MenuButton", "frames 150");
 		Assert.Equal("Menu", SceneManager.GetActiveScene().name);
