@@ -31,6 +31,9 @@ namespace UnityEngine {
 			foreach (MonoBehaviour mb in Scripts())
 				if (mb.awoken && !mb.started && Runs(mb)) { mb.started = true; Logged(mb, "Start"); }
 			inputEvents?.Invoke();
+			// as Unity does, what the mouse events made starts before the Updates
+			foreach (MonoBehaviour mb in Scripts())
+				if (mb.awoken && !mb.started && Runs(mb)) { mb.started = true; Logged(mb, "Start"); }
 			foreach (MonoBehaviour mb in Scripts())
 				if (mb.started && Runs(mb)) Logged(mb, "Update");
 			foreach (MonoBehaviour mb in Scripts())
