@@ -262,7 +262,7 @@ public class ArmoryControl : MonoBehaviour {
 		// Keys and progress are stored as characters offset from 65; progress gets one more, so
 		// 0.25 becomes 65 plus 25 plus 1.
 		curStats+=(char)(keyCount+65);
-		curStats+=(char)((int)(keyProgress*100)+65+1);
+		curStats+=(char)((int)Mathf.Round(keyProgress*100)+65+1);
 
 		// The offset c grows per position, so each flag's character depends on its index; commas
 		// end each group.
