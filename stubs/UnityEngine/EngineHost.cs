@@ -31,9 +31,9 @@ namespace UnityEngine {
 			foreach (MonoBehaviour mb in Scripts())
 				if (mb.awoken && !mb.started && Runs(mb)) { mb.started = true; Logged(mb, "Start"); }
 			inputEvents?.Invoke();
-			// as Unity does, what the mouse events made starts before the Updates
+			// as Unity does, what the mouse events made starts before the Updates, unless it is being destroyed
 			foreach (MonoBehaviour mb in Scripts())
-				if (mb.awoken && !mb.started && Runs(mb)) { mb.started = true; Logged(mb, "Start"); }
+				if (mb.awoken && !mb.started && Runs(mb) && !Doomed(mb)) { mb.started = true; Logged(mb, "Start"); }
 			foreach (MonoBehaviour mb in Scripts())
 				if (mb.started && Runs(mb)) Logged(mb, "Update");
 			foreach (MonoBehaviour mb in Scripts())
@@ -120,6 +120,13 @@ namespace UnityEngine {
 				found = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
 					.FirstOrDefault(m => m.Name == name && m.GetParameters().Length == parameters);
 			return methods[(type, name, parameters)] = found;
+		}
+
+		// Destroyed in this frame: the script, its object or an object above it.
+		static bool Doomed(MonoBehaviour mb) {
+			for (Transform t = mb.transform; (object)t != null; t = t.parentT)
+				if (pendingDestroys.Contains(t.gameObject)) return true;
+			return pendingDestroys.Contains(mb);
 		}
 
 		static MonoBehaviour[] Scripts() => components.OfType<MonoBehaviour>().ToArray();
