@@ -13,12 +13,12 @@ public class SoloCampaignTests {
 		TestGame.run("click Buttons/ModeButton", "frames 60", "click Buttons/SoloModeButton", "frames 60");
 	}
 
-	// Hits the fighter's head (fighters counted from 1, the player first) with the other's right arm
+	// Hits the fighter's head (fighters counted from 1, the player first) with the part at the path
 	// until it falls.
-	static void knockOut(int target, int by) {
-		GameObject head = game.getPlayers()[target - 1].transform.Find("head").gameObject;
-		for (int i = 0; i < 100 && head.layer != LayerMask.NameToLayer("Debris"); i++) {
-			TestGame.run("hit Players/Player(Clone)#" + target + "/head Players/Player(Clone)#" + by + "/arm_r", "frames 1");
+	static void knockOut(int target, string by) {
+		HeadControl head = game.getPlayers()[target - 1].transform.Find("head").GetComponent<HeadControl>();
+		for (int i = 0; i < 100 && TestGame.field<int>(head, "curHealth") > 0; i++) {
+			TestGame.run("hit Players/Player(Clone)#" + target + "/head " + by, "frames 1");
 		}
 	}
 
@@ -32,7 +32,7 @@ public class SoloCampaignTests {
 
 	static void winLevel() {
 		for (int i = 2; i <= game.getPlayers().Length; i++) {
-			knockOut(i, 1);
+			knockOut(i, "Players/Player(Clone)#1/arm_r"); // the default character wears no armour
 		}
 		finish();
 	}
@@ -95,7 +95,8 @@ public class SoloCampaignTests {
 		openSolo();
 		armory.keyProgress = 0.5f;
 		startBattle();
-		knockOut(1, 2);
+		// the enemy's weapon (an armoured limb would not count as a hit)
+		knockOut(1, "Players/Player(Clone)#2/" + game.getPlayers()[1].GetComponentInChildren<WeaponControl>().name);
 		finish();
 		Assert.True(game.winnerIcons[2].activeSelf);
 		Assert.Equal((5, 0.5f), (armory.keyCount, armory.keyProgress));
