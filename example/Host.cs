@@ -309,6 +309,10 @@ public class Host {
 		if (sounds.Length > 0) {
 			line += ", sounds [" + string.Join(", ", sounds.Select(a => (a.isPlaying ? "playing " : "stopped ") + num(a.volume))) + "]";
 		}
+		Rigidbody2D rb = go.GetComponent<Rigidbody2D>();
+		if (rb != null) {
+			line += ", velocity " + value(rb.velocity) + (rb.isKinematic ? " (kinematic)" : "");
+		}
 		string[] off = go.GetComponents<Behaviour>().Where(b => !b.enabled && !(b is MonoBehaviour)).Select(b => b.GetType().Name).ToArray();
 		if (off.Length > 0) {
 			line += ", switched off: " + string.Join(", ", off);

@@ -24,8 +24,9 @@ namespace UnityEngine {
 			set => transform.position = new Vector3(value.x, value.y, transform.position.z);
 		}
 
-		public void AddForce(Vector2 force) => velocity += force * (step / mass);
-		public void AddTorque(float torque) => angularVelocity += torque * (step / mass) * Mathf.Rad2Deg; // mass as inertia
+		// A kinematic body ignores forces, as in Unity.
+		public void AddForce(Vector2 force) { if (!isKinematic) velocity += force * (step / mass); }
+		public void AddTorque(float torque) { if (!isKinematic) angularVelocity += torque * (step / mass) * Mathf.Rad2Deg; } // mass as inertia
 		public void AddForceAtPosition(Vector2 force, Vector2 position) {
 			AddForce(force);
 			Vector2 r = position - this.position;

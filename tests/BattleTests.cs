@@ -1,0 +1,131 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class BattleTests {
+	// A team battle from the menus, run until the scene is in; removed is how many of the last
+	// setup panels are removed first (the first two fighters stay); ranged steps the first fighter's
+	// right-hand weapon on to one that fires.
+	public static GameControl battle(int removed = 0, bool ranged = false) {
+		TestGame.boot();
+		Random.InitState(3);
+		TestGame.run("click Buttons/ModeButton", "frames 60", "click Buttons/TeamModeButton", "frames 60");
+		for (int i = 0; i < removed; i++) {
+			TestGame.run("click Players/PlayerSetup(Clone)#" + (4 - i) + "/MainMenu/RemoveButton");
+		}
+		if (ranged) {
+			string panel = "Players/PlayerSetup(Clone)#1/";
+			TestGame.run("click " + panel + "MainMenu/EquipmentButton", "click " + panel + "CustomizeMenu/WeaponRButton");
+			PlayerSettings first = TestGame.find<BattleSettingsControl>("BattleSettings").getPlayerSettingsArray()[0];
+			GameObject[] weapons = TestGame.find<ArmoryControl>("ArmoryController").weaponsR;
+			while (first.weaponRNum == 0 || weapons[first.weaponRNum].GetComponent<WeaponControl>().projectile == null) {
+				TestGame.run("click " + panel + "WeaponRMenu/NextButton");
+			}
+		}
+		TestGame.run("click Buttons/StageSelectButton", "frames 60", "click BattleButton", "frames 30");
+		return TestGame.find<GameControl>("GameController");
+	}
+
+	// Hits fighter victim's head (its helmet while there is one) with fighter by's weapon, a frame
+	// apart, until the victim is dead or, with spare, one hit from it. Fighters count from 1.
+	public static void strike(int victim, int by, bool spare = false) {
+		GameObject[] players = TestGame.find<GameControl>("GameController").getPlayers();
+		GameObject v = players[victim - 1];
+		WeaponControl weapon = players[by - 1].GetComponent<PlayerControl>().weaponHjR.GetComponent<WeaponControl>();
+		HeadControl head = v.transform.Find("head").GetComponent<HeadControl>();
+		for (int n = 0; n < 100 && v.GetComponent<PlayerControl>().getKilledByPlayer() == null; n++) {
+			ArmorControl helmet = v.GetComponentsInChildren<ArmorControl>().FirstOrDefault(a => a.armorType == "head" && a.gameObject.layer != LayerMask.NameToLayer("Debris"));
+			if (spare && helmet == null && head.gameObject.layer == LayerMask.NameToLayer("Player") && TestGame.field<int>(head, "curHealth") <= weapon.damage) {
+				return;
+			}
+			TestGame.run(hit(victim, by, helmet != null ? helmet.name : "head"), "frames 1");
+		}
+	}
+
+	public static string hit(int victim, int by, string part) {
+		GameObject attacker = TestGame.find<GameControl>("GameController").getPlayers()[by - 1];
+		return "hit Players/Player(Clone)#" + by + "/" + attacker.GetComponent<PlayerControl>().weaponHjR.name + " Players/Player(Clone)#" + victim + "/" + part;
+	}
+
+	[Fact]
+	public void teamBattleSpawnsFourFightersOnTheirSidesAndReleasesThemAfterTheIcons() {
+		GameControl game = battle();
+		GameObject[] players = game.getPlayers();
+		Assert.Equal(4, players.Length);
+		for (int i = 0; i < 4; i++) {
+			PlayerControl pc = players[i].GetComponent<PlayerControl>();
+			Assert.Equal(i, pc.getTeamNum());
+			// teams 0 and 2 on the left facing right, 1 and 3 mirrored on the right
+			Assert.Equal(i % 2 == 1, players[i].transform.position.x > 0);
+			Assert.Equal(i % 2 == 1 ? 180f : 0f, players[i].transform.localEulerAngles.y, 3);
+			Assert.True(players[i].transform.Find("torso").GetComponent<Rigidbody2D>().isKinematic);
+		}
+		Assert.True(GameObject.Find("MusicController").GetComponents<AudioSource>().Skip(1).Any(a => a.isPlaying));
+
+		TestGame.run("frames 80");
+		Assert.Null(GameObject.Find("StartIcons"));
+		Assert.All(players, p => Assert.False(p.transform.Find("torso").GetComponent<Rigidbody2D>().isKinematic));
+	}
+
+	[Fact]
+	public void steeringPushesTheTorso() {
+		battle(2);
+		Rigidbody2D torso = TestGame.find<Rigidbody2D>("Players/Player(Clone)/torso");
+		TestGame.run("frames 80", "axis Keyboard1-Horizontal 1", "frames 1", "axis Keyboard1-Horizontal 0");
+		Assert.True(torso.velocity.x > 0);
+	}
+
+	[Fact]
+	public void pauseStopsTimeResumesAtTheEarlierScaleAndIsRefusedAfterAWinner() {
+		battle(2);
+		// a hit starts a short slow motion
+		TestGame.run("frames 80", hit(2, 1, "torso"), "frames 1");
+		Assert.Equal(0.1f, Time.timeScale);
+		TestGame.run("button Pause");
+		Assert.True(GameControl.paused);
+		Assert.Equal(0f, Time.timeScale);
+		Assert.True(GameObject.Find("PauseMenu").activeSelf);
+		Assert.False(GameObject.Find("MusicController").GetComponents<AudioSource>().Any(a => a.isPlaying));
+		TestGame.run("click PauseMenu/Menu/ResumeButton");
+		Assert.False(GameControl.paused);
+		Assert.Equal(0.1f, Time.timeScale);
+
+		strike(2, 1);
+		TestGame.run("button Pause");
+		Assert.False(GameControl.paused);
+		Assert.Null(GameObject.Find("PauseMenu"));
+	}
+
+	[Fact]
+	public void killingTheOtherTeamShowsItsWinnerIconAfterTheSlowMotion() {
+		GameControl game = battle(2);
+		TestGame.run("frames 80");
+		strike(2, 1);
+		Assert.Equal(3, game.getWinnerCode()); // team 0 won
+		Assert.Equal(0.1f, Time.timeScale);
+		TestGame.run("frames 160");
+		Assert.Equal(1f, Time.timeScale);
+		Assert.Equal(1f, GameObject.Find("WinnerIcon/Team1Win").GetComponent<SpriteRenderer>().color.a, 1);
+		Assert.True(GameObject.Find("CursorController/Cursor1").activeSelf);
+
+		TestGame.run("click WinnerIcon/ResultButton", "frames 40");
+		Assert.Equal("Battle", SceneManager.GetActiveScene().name);
+		Assert.Equal(-1, TestGame.find<GameControl>("GameController").getWinnerCode());
+	}
+
+	[Fact]
+	public void bothLastFightersDyingIsATie() {
+		// each is one hit from death; a shot and a blow land in the same frame
+		GameControl game = battle(2, true);
+		TestGame.run("frames 80");
+		strike(2, 1, true);
+		strike(1, 2, true);
+		TestGame.run("button Keyboard1-Fire");
+		string shot = "Players/Player(Clone)#1/" + game.getPlayers()[0].GetComponentInChildren<ProjectileControl>().name;
+		TestGame.run("hit " + shot + " Players/Player(Clone)#2/head", hit(1, 2, "head"), "frames 1");
+		Assert.Equal(0, game.getWinnerCode());
+		TestGame.run("frames 160");
+		Assert.Equal(1f, GameObject.Find("WinnerIcon/Tie").GetComponent<SpriteRenderer>().color.a, 1);
+	}
+}
