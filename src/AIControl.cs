@@ -564,6 +564,15 @@ public class AIControl : MonoBehaviour {
 		float threshold = 10f; 
 		targetZ = (targetZ + 270) % 360;
 
+		// The weapons hand their hinges to PlayerControl in their own Start, which may come after
+		// this script's Start.
+		if(_weaponRControl == null && _playerControl.weaponHjR != null){
+			_weaponRControl = _playerControl.weaponHjR.GetComponent<WeaponControl>();
+		}
+		if(_weaponLControl == null && _playerControl.weaponHjL != null){
+			_weaponLControl = _playerControl.weaponHjL.GetComponent<WeaponControl>();
+		}
+
 
 		if(_weaponRControl != null && _weaponRControl.fireCooldown > 0){
 			currZR = _playerControl.weaponHjR.transform.eulerAngles.z;

@@ -5,19 +5,19 @@ using Xunit;
 
 public class BattleTests {
 	// A team battle from the menus, run until the scene is in; removed is how many of the last
-	// setup panels are removed first (the first two fighters stay); ranged steps the first fighter's
-	// right-hand weapon on to one that fires.
-	public static GameControl battle(int removed = 0, bool ranged = false) {
+	// setup panels are removed first (the first two fighters stay); fighter armed (from 1) gets its
+	// right-hand weapon stepped on to one that fires.
+	public static GameControl battle(int removed = 0, int armed = 0) {
 		TestGame.boot();
 		Random.InitState(3);
 		TestGame.run("click Buttons/ModeButton", "frames 60", "click Buttons/TeamModeButton", "frames 60");
 		for (int i = 0; i < removed; i++) {
 			TestGame.run("click Players/PlayerSetup(Clone)#" + (4 - i) + "/MainMenu/RemoveButton");
 		}
-		if (ranged) {
-			string panel = "Players/PlayerSetup(Clone)#1/";
+		if (armed > 0) {
+			string panel = "Players/PlayerSetup(Clone)#" + armed + "/";
 			TestGame.run("click " + panel + "MainMenu/EquipmentButton", "click " + panel + "CustomizeMenu/WeaponRButton");
-			PlayerSettings first = TestGame.find<BattleSettingsControl>("BattleSettings").getPlayerSettingsArray()[0];
+			PlayerSettings first = TestGame.find<BattleSettingsControl>("BattleSettings").getPlayerSettingsArray()[armed - 1];
 			GameObject[] weapons = TestGame.find<ArmoryControl>("ArmoryController").weaponsR;
 			while (first.weaponRNum == 0 || weapons[first.weaponRNum].GetComponent<WeaponControl>().projectile == null) {
 				TestGame.run("click " + panel + "WeaponRMenu/NextButton");
@@ -35,12 +35,20 @@ public class BattleTests {
 		WeaponControl weapon = players[by - 1].GetComponent<PlayerControl>().weaponHjR.GetComponent<WeaponControl>();
 		HeadControl head = v.transform.Find("head").GetComponent<HeadControl>();
 		for (int n = 0; n < 100 && v.GetComponent<PlayerControl>().getKilledByPlayer() == null; n++) {
-			ArmorControl helmet = v.GetComponentsInChildren<ArmorControl>().FirstOrDefault(a => a.armorType == "head" && a.gameObject.layer != LayerMask.NameToLayer("Debris"));
-			if (spare && helmet == null && head.gameObject.layer == LayerMask.NameToLayer("Player") && TestGame.field<int>(head, "curHealth") <= weapon.damage) {
+			string part = headOrHelmet(v);
+			if (spare && part == "head" && TestGame.field<int>(head, "curHealth") <= weapon.damage) {
 				return;
 			}
-			TestGame.run(hit(victim, by, helmet != null ? helmet.name : "head"), "frames 1");
+			TestGame.run(hit(victim, by, part), "frames 1");
 		}
+	}
+
+	// The part a blow to the head lands on.
+	public static string headOrHelmet(GameObject fighter) {
+		if (fighter.transform.Find("head").gameObject.layer == LayerMask.NameToLayer("Player")) {
+			return "head";
+		}
+		return fighter.GetComponentsInChildren<ArmorControl>().First(a => a.armorType == "head").name;
 	}
 
 	public static string hit(int victim, int by, string part) {
@@ -117,7 +125,7 @@ public class BattleTests {
 	[Fact]
 	public void bothLastFightersDyingIsATie() {
 		// each is one hit from death; a shot and a blow land in the same frame
-		GameControl game = battle(2, true);
+		GameControl game = battle(2, 1);
 		TestGame.run("frames 80");
 		strike(2, 1, true);
 		strike(1, 2, true);
