@@ -1,6 +1,7 @@
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 public class BattleTests {
@@ -77,11 +78,47 @@ public class BattleTests {
 	}
 
 	[Fact]
-	public void steeringPushesTheTorso() {
-		battle(2);
+	public void steeringPushesTheTorsoAndFireShootsOnceReloaded() {
+		GameControl game = battle(2, 1);
 		Rigidbody2D torso = TestGame.find<Rigidbody2D>("Players/Player(Clone)/torso");
 		TestGame.run("frames 80", "axis Keyboard1-Horizontal 1", "frames 1", "axis Keyboard1-Horizontal 0");
 		Assert.True(torso.velocity.x > 0);
+
+		TestGame.run("button Keyboard1-Fire");
+		ProjectileControl shot = game.getPlayers()[0].GetComponentInChildren<ProjectileControl>();
+		Assert.Equal(shot.speed, shot.GetComponent<Rigidbody2D>().velocity.magnitude, 3);
+		Image reload = GameObject.Find("ReloadCanvas").GetComponentInChildren<Image>();
+		TestGame.run("frames 20", "button Keyboard1-Fire");
+		Assert.InRange(reload.fillAmount, 0.01f, 0.99f);
+		Assert.Single(game.getPlayers()[0].GetComponentsInChildren<ProjectileControl>()); // not reloaded yet
+	}
+
+	[Fact]
+	public void fighterStuckOutsideTheSafeZoneIsWarnedThenThrownToTheCentre() {
+		GameControl game = battle(2);
+		TestGame.run("frames 80");
+		Rigidbody2D torso = game.getPlayers()[0].transform.Find("torso").GetComponent<Rigidbody2D>();
+		torso.position = new Vector2(-19.5f, 0); // against the left wall, still
+		GameObject icon = torso.transform.Find("WallPushIcon").gameObject;
+		TestGame.run("frames 125");
+		Assert.True(icon.activeSelf);
+		Assert.True(GameObject.Find("SfxController/OtherSfx").GetComponents<AudioSource>()[7].isPlaying);
+		TestGame.run("frames 60");
+		Assert.False(icon.activeSelf);
+		Assert.True(torso.velocity.x > 0);
+	}
+
+	[Fact]
+	public void cameraFramesTheFightersAndMovesOnWhenOneDies() {
+		GameControl game = battle(2);
+		TestGame.run("frames 80");
+		Transform cam = GameObject.Find("CameraController").transform;
+		GameObject[] players = game.getPlayers();
+		Assert.Equal((players[0].transform.position.x + players[1].transform.position.x) / 2, cam.position.x, 1);
+		strike(2, 1);
+		Assert.Same(players[0], TestGame.field<GameObject[]>(TestGame.find<CameraControl>("CameraController"), "_players")[1]);
+		TestGame.run("frames 200");
+		Assert.True(cam.position.x < -10); // glided over to the one left, on the left
 	}
 
 	[Fact]
