@@ -18,9 +18,9 @@ public class BattleTests {
 		if (armed > 0) {
 			string panel = "Players/PlayerSetup(Clone)#" + armed + "/";
 			TestGame.run("click " + panel + "MainMenu/EquipmentButton", "click " + panel + "CustomizeMenu/WeaponRButton");
-			PlayerSettings first = TestGame.find<BattleSettingsControl>("BattleSettings").getPlayerSettingsArray()[armed - 1];
+			PlayerSettings ps = TestGame.find<BattleSettingsControl>("BattleSettings").getPlayerSettingsArray()[armed - 1];
 			GameObject[] weapons = TestGame.find<ArmoryControl>("ArmoryController").weaponsR;
-			while (first.weaponRNum == 0 || weapons[first.weaponRNum].GetComponent<WeaponControl>().projectile == null) {
+			while (ps.weaponRNum == 0 || weapons[ps.weaponRNum].GetComponent<WeaponControl>().projectile == null) {
 				TestGame.run("click " + panel + "WeaponRMenu/NextButton");
 			}
 		}
@@ -140,6 +140,18 @@ public class BattleTests {
 		TestGame.run("button Pause");
 		Assert.False(GameControl.paused);
 		Assert.Null(GameObject.Find("PauseMenu"));
+	}
+
+	[Fact]
+	public void steamOverlayPausesAndThePauseMenusRestartGoesBackToSetup() {
+		battle(2);
+		TestGame.run("frames 80", "overlay", "frames 1");
+		Assert.True(GameControl.paused);
+		Assert.Equal(0f, Time.timeScale);
+		TestGame.run("click PauseMenu/Menu/RestartButton", "frames 40");
+		Assert.Equal("Setup", SceneManager.GetActiveScene().name);
+		Assert.False(GameControl.paused);
+		Assert.Equal(1f, Time.timeScale);
 	}
 
 	[Fact]
