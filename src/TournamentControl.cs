@@ -258,28 +258,27 @@ public class TournamentControl : MonoBehaviour {
 	public PlayerSettings[] getNextPlayers() {
 		PlayerSettings[] nextplayers = new PlayerSettings[2]; 
 		int playerCount = 0;
-		// add anyone who is alive, until there is 2
-		int i;
-		// Resumes after the last pair so the bracket is played in order and wraps back to slot 0.
-		for (i = curFighterNum; i < roster.Length; i++) {
-			if (alive[i]) {
-				curFighters[playerCount] = i;
-				nextplayers[playerCount] = _playerSettings[roster[i]];
-				// The two fighters are put on teams 0 and 1, which matches the index setWinner
-				// expects.
-				nextplayers[playerCount].teamNum = playerCount;
-				playerCount++;
-			}
-			if (playerCount == 2) {
-				break;
+		// Resumes after the last pair and wraps back to slot 0, at the first living fighter with a
+		// living fighter on its sibling spot (the two spots that feed the same next spot share
+		// posNum / 2), and pairs the two.
+		for (int n = 0; n < roster.Length && playerCount < 2; n++) {
+			int i = (curFighterNum + n) % roster.Length;
+			for (int j = 0; j < roster.Length && playerCount < 2; j++) {
+				if (alive[i] && alive[j] && j != i && posNum[j] / 2 == posNum[i] / 2) {
+					curFighters[0] = i;
+					curFighters[1] = j;
+					playerCount = 2;
+				}
 			}
 		}
-		// If the loop ran out, i is 8 and this becomes 9, which the check below resets.
-		curFighterNum = i + 1;
-		// Starting at 7 could find only one live slot, so that is also sent back to 0.
-		if (curFighterNum >= roster.Length - 1) { // no twice in a row
-			curFighterNum = 0;
+		for (playerCount = 0; playerCount < 2; playerCount++) {
+			nextplayers[playerCount] = _playerSettings[roster[curFighters[playerCount]]];
+			// The two fighters are put on teams 0 and 1, which matches the index setWinner
+			// expects.
+			nextplayers[playerCount].teamNum = playerCount;
 		}
+		// The next pick starts after the later slot of the pair.
+		curFighterNum = (Mathf.Max(curFighters[0], curFighters[1]) + 1) % roster.Length;
 
 		return nextplayers;
 	}
