@@ -229,6 +229,7 @@ public static partial class Scenes {
 		Glow glow = obj("MenuGlow", buttons.transform.Find("TutorialButton").gameObject).AddComponent<Glow>();
 		glow.spRend = sprite(glow.gameObject, 2.4f, 1.4f);
 		glow.glowColor = new Color(1, 0.85f, 0.3f);
+		glow.spRend.color = new Color(1, 0.85f, 0.3f, 0); // unseen until Glow pulses it
 		// The credits panel, hidden until the credits button opens it.
 		GameObject credits = obj("Credits", obj("CreditsController"));
 		effect<SoftShadow>(text("Title", credits, "Credits", 0, 5), 2);

@@ -159,7 +159,7 @@ public class TutorialControl : MonoBehaviour {
 		tutorialOn = true;
 		tutorial.SetActive(true);
 		PlayerPrefs.SetInt ("TutorialClicked", 1);
-		GameObject.Find ("Buttons/TutorialButton/MenuGlow").SetActive (false);
+		GameObject.Find ("Buttons/TutorialButton").transform.Find ("MenuGlow").gameObject.SetActive (false);
 		Vector4 vals = overlayPos[curPage];
 		setHole (vals[0], vals[1], vals[2], vals[3]);
 		pageNumber.text = "Tutorial Page: " + (curPage + 1) + " / " + textPages.Length;

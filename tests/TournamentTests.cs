@@ -86,6 +86,7 @@ public class TournamentTests {
 		Assert.True(GameObject.Find("Effects/ConfettiEffect").GetComponent<ParticleSystem>().isPlaying);
 		Assert.True(GameObject.Find("SfxController/OtherSfx").GetComponents<AudioSource>()[3].isPlaying);
 		Assert.Null(GameObject.Find("Buttons/BattleButton"));
+		Assert.DoesNotContain("error", TestGame.output.ToString());
 	}
 
 	[Fact]
@@ -100,6 +101,7 @@ public class TournamentTests {
 		Assert.Equal(1, TestGame.field<bool[]>(tc, "alive").Count(a => a));
 		Assert.Equal(14, TestGame.field<int[]>(tc, "posNum").Max());
 		Assert.Null(GameObject.Find("Buttons/BattleButton"));
+		Assert.DoesNotContain("error", TestGame.output.ToString());
 	}
 
 	[Fact]
@@ -120,5 +122,6 @@ public class TournamentTests {
 		TestGame.run("click WinnerIcon/ResultButton", "frames 60");
 		Assert.Equal("Battle", SceneManager.GetActiveScene().name);
 		Assert.Equal(new[] { 0, 2 }, TestGame.field<int[]>(tc, "curFighters"));
+		Assert.DoesNotContain("error", TestGame.output.ToString());
 	}
 }
