@@ -5,9 +5,9 @@ using Xunit;
 
 public class TournamentTests {
 	// From the Menu through Setup (adding fighters past the first four) and stage select's "Begin tournament".
-	static TournamentControl begin(int fighters) {
+	static TournamentControl begin(int fighters, int seed = 6) {
 		TestGame.boot();
-		Random.InitState(6);
+		Random.InitState(seed);
 		TestGame.run("click Buttons/ModeButton", "frames 60", "click Buttons/TournamentModeButton", "frames 60");
 		for (int i = 4; i < fighters; i++) {
 			TestGame.run("click Buttons/AddPlayerButton");
@@ -17,15 +17,15 @@ public class TournamentTests {
 	}
 
 	// Fighter n (1 or 2) of the battle takes the other's right-hand weapon on the helmet (or, with helmet
-	// false, the head), a hit a frame, until that part has no health left.
-	static void strike(int n, bool helmet) {
+	// false, the head), a hit a frame, until that part has no more health than left.
+	static void strike(int n, bool helmet, int left = 0) {
 		GameObject[] fighters = TestGame.find<GameControl>("GameController").getPlayers();
 		Component part = fighters[n - 1].transform.Find("head").GetComponent<HeadControl>();
 		foreach (ArmorControl a in fighters[n - 1].GetComponentsInChildren<ArmorControl>()) {
 			part = helmet && a.armorType == "head" ? a : part;
 		}
 		string weapon = "Players/Player(Clone)#" + (3 - n) + "/" + fighters[2 - n].GetComponent<PlayerControl>().weaponHjR.name;
-		for (int i = 0; i < 40 && TestGame.field<int>(part, "curHealth") > 0; i++) {
+		for (int i = 0; i < 40 && TestGame.field<int>(part, "curHealth") > left; i++) {
 			TestGame.run("frames 1", "hit Players/Player(Clone)#" + n + "/" + part.name + " " + weapon);
 		}
 	}
@@ -106,21 +106,27 @@ public class TournamentTests {
 
 	[Fact]
 	public void aTieGivesARematchWithoutEliminatingAnyone() {
-		TournamentControl tc = begin(4);
+		// with this seed the first fighter of the first pair is on the keyboard with a crossbow
+		TournamentControl tc = begin(4, 10);
 		TestGame.run("click Buttons/BattleButton", "frames 90");
+		GameObject[] fighters = TestGame.find<GameControl>("GameController").getPlayers();
 		strike(1, true);
 		strike(2, true);
-		// both heads take their last blow while the game is paused, so both fighters fall in one frame
-		TestGame.run("frames 6", "button Pause");
-		strike(1, false);
-		strike(2, false);
-		TestGame.run("button Pause");
+		TestGame.run("frames 6", "button Keyboard1-Fire");
+		ProjectileControl shot = fighters[0].GetComponentInChildren<ProjectileControl>();
+		int blow = ((Target)fighters[1].GetComponent<PlayerControl>().weaponHjR.GetComponent<WeaponControl>()).getDamage();
+		strike(1, false, blow);
+		strike(2, false, shot.getDamage());
+		// the shot and the second fighter's blow land in the same frame
+		TestGame.run("frames 1", "hit Players/Player(Clone)#2/head Players/Player(Clone)#1/" + shot.name,
+			"hit Players/Player(Clone)#1/head Players/Player(Clone)#2/" + fighters[1].GetComponent<PlayerControl>().weaponHjR.name);
 		waitFor("WinnerIcon/ResultButton");
 		Assert.Equal("rematchButton", TestGame.find<ButtonControl>("WinnerIcon/ResultButton").buttonFunction);
 		Assert.Equal(new[] { true, false, true, false, true, false, true, false }, TestGame.field<bool[]>(tc, "alive"));
 
 		TestGame.run("click WinnerIcon/ResultButton", "frames 60");
 		Assert.Equal("Battle", SceneManager.GetActiveScene().name);
+		Assert.Equal(2, TestGame.find<GameControl>("GameController").getPlayers().Length);
 		Assert.Equal(new[] { 0, 2 }, TestGame.field<int[]>(tc, "curFighters"));
 		Assert.DoesNotContain("error", TestGame.output.ToString());
 	}
