@@ -612,8 +612,9 @@ public static partial class Scenes {
 			sprite(obj("Spot" + i, bracket, p.x, p.y - 2.5f), 4, 0.3f).sortingLayerName = "Background";
 		}
 		GameObject glow = obj("Glow");
-		sprite(obj("A", glow), 5, 6);
-		sprite(obj("B", glow), 5, 6);
+		// unseen until TournamentControl pulses them
+		sprite(obj("A", glow), 5, 6).color = Color.clear;
+		sprite(obj("B", glow), 5, 6).color = Color.clear;
 		GameObject buttons = obj("Buttons");
 		button(buttons, "MenuButton", "menuFromBattleButton", "Quit tournament", true, true, -13, -8);
 		button(buttons, "BattleButton", "battleButton", "Battle!", true, false, 13, -8);
