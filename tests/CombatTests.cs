@@ -145,7 +145,10 @@ public class CombatTests {
 		Assert.Equal(14, walls.wallCracks.Count);
 		Assert.True(first.fading);
 		Assert.DoesNotContain(first, walls.wallCracks);
-		TestGame.run("frames 80");
+		// SpriteControl fades it out over 1.2 s, then removes it
+		TestGame.run("frames 40");
+		Assert.True(first != null);
+		TestGame.run("frames 32");
 		Assert.True(first == null);
 	}
 }

@@ -73,25 +73,6 @@ public class EffectsTests {
 	}
 
 	[Fact]
-	public void fadingCrackIsGoneAfterOnePointTwoSeconds() {
-		TestGame.boot();
-		toTeamBattle();
-		WallControl walls = TestGame.find<WallControl>("WallController");
-		SpriteControl oldest = null;
-		// the fifteenth crack sets the oldest fading
-		for (int i = 0; i < 15; i++) {
-			oldest = i == 1 ? walls.wallCracks[0] : oldest;
-			TestGame.run("hit Players/Player(Clone)/torso Walls/WallLeft -20 0", "frames 25");
-		}
-		Assert.Equal(14, walls.wallCracks.Count);
-		Assert.True(oldest.fading);
-		TestGame.run("frames 40");
-		Assert.True(oldest != null);
-		TestGame.run("frames 32");
-		Assert.True(oldest == null);
-	}
-
-	[Fact]
 	public void finishedEffectStaysWhilePausedAndGoesAfterResuming() {
 		TestGame.boot();
 		toTeamBattle();
