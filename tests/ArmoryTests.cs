@@ -8,7 +8,7 @@ public class ArmoryTests {
 		TestGame.boot();
 		ArmoryControl armory = TestGame.find<ArmoryControl>("ArmoryController");
 		stats?.Invoke(armory);
-		TestGame.run("click Buttons/ModeButton", "frames 60", "click Buttons/SoloModeButton", "frames 60");
+		TestGame.toSetup("SoloModeButton");
 		return armory;
 	}
 

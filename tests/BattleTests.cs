@@ -11,7 +11,7 @@ public class BattleTests {
 	public static GameControl battle(int removed = 0, int armed = 0) {
 		TestGame.boot();
 		Random.InitState(3);
-		TestGame.run("click Buttons/ModeButton", "frames 60", "click Buttons/TeamModeButton", "frames 60");
+		TestGame.toSetup("TeamModeButton");
 		for (int i = 0; i < removed; i++) {
 			TestGame.run("click Players/PlayerSetup(Clone)#" + (4 - i) + "/MainMenu/RemoveButton");
 		}

@@ -11,7 +11,7 @@ public class CombatTests {
 	static GameControl battle(params string[] setup) {
 		TestGame.boot();
 		Random.InitState(3);
-		TestGame.run("click Buttons/ModeButton", "frames 60", "click Buttons/TeamModeButton", "frames 60");
+		TestGame.toSetup("TeamModeButton");
 		if (setup.Length > 0) {
 			TestGame.run(setup);
 		} else {

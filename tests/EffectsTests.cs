@@ -5,12 +5,6 @@ using Xunit;
 
 // Issue 16: the text and sprite effects, and the capes.
 public class EffectsTests {
-	// From the Menu to a team battle.
-	static void toTeamBattle() {
-		TestGame.run("click Buttons/ModeButton", "frames 60", "click Buttons/TeamModeButton", "frames 60",
-			"click Buttons/StageSelectButton", "frames 60", "click BattleButton", "frames 60");
-	}
-
 	[Fact]
 	public void betterOutlineMakesEightCopiesWithTheOriginalLast() {
 		TestGame.boot();
@@ -61,7 +55,7 @@ public class EffectsTests {
 	[Fact]
 	public void flashedKeyNumberIsWhiteAgainAfterASecond() {
 		TestGame.boot();
-		TestGame.run("click Buttons/ModeButton", "frames 60", "click Buttons/SoloModeButton", "frames 60");
+		TestGame.toSetup("SoloModeButton");
 		// the five starting keys open five chests; the sixth finds none left
 		TestGame.run("click Chests/Chest0", "click Chests/Chest1", "click Chests/Chest2", "click Chests/Chest3",
 			"click Chests/Chest4", "click Chests/Chest5");
@@ -75,7 +69,7 @@ public class EffectsTests {
 	[Fact]
 	public void finishedEffectStaysWhilePausedAndGoesAfterResuming() {
 		TestGame.boot();
-		toTeamBattle();
+		TestGame.toBattle();
 		TestGame.run("hit Players/Player(Clone)/torso Walls/WallLeft -20 0");
 		ParticleSystem rubble = TestGame.find<ParticleSystem>("RubbleEffect(Clone)");
 		while (rubble.isPlaying) {
@@ -93,8 +87,8 @@ public class EffectsTests {
 	public void capeShowsItsTeamColourAndTurnsRedWhenItsFighterIsKilled() {
 		Random.InitState(5);
 		TestGame.boot();
-		TestGame.run("click Buttons/ModeButton", "frames 60", "click Buttons/TeamModeButton", "frames 60",
-			"click Players/PlayerSetup(Clone)/MainMenu/CapeButton");
+		TestGame.toSetup("TeamModeButton");
+		TestGame.run("click Players/PlayerSetup(Clone)/MainMenu/CapeButton");
 		CapeControl setupCape = TestGame.find<CapeControl>("Players/PlayerSetup(Clone)/Cape(Clone)");
 		Color team1 = setupCape.getCapeColor(1);
 		Assert.Equal(team1, setupCape.innerCape[0].GetComponent<SpriteRenderer>().color);

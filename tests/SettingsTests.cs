@@ -7,12 +7,6 @@ public class SettingsTests {
 		TestGame.run("click Buttons/SettingsButton", "frames 60");
 	}
 
-	// From the Menu to a battle in that mode ("SoloModeButton", "TeamModeButton").
-	static void toBattle(string modeButton) {
-		TestGame.run("click Buttons/ModeButton", "frames 60", "click Buttons/" + modeButton, "frames 60",
-			"click Buttons/StageSelectButton", "frames 60", "click BattleButton", "frames 60");
-	}
-
 	[Fact]
 	public void dragSavesTheValueAndTheNextStartReadsItBack() {
 		TestGame.boot();
@@ -41,11 +35,11 @@ public class SettingsTests {
 	public void gravityMultDoublesGravityInTeamModeButNotInSolo() {
 		TestGame.boot();
 		PlayerPrefs.SetInt("GravityMult", 2);
-		toBattle("TeamModeButton");
+		TestGame.toBattle("TeamModeButton");
 		Assert.Equal(new Vector2(0, -2), Physics2D.gravity);
 
 		TestGame.boot(restart: true);
-		toBattle("SoloModeButton");
+		TestGame.toBattle("SoloModeButton");
 		Assert.Equal(new Vector2(0, -1), Physics2D.gravity);
 	}
 
@@ -53,7 +47,7 @@ public class SettingsTests {
 	public void healthMultTriplesAFightersHealth() {
 		TestGame.boot();
 		PlayerPrefs.SetInt("HealthMult", 3);
-		toBattle("TeamModeButton");
+		TestGame.toBattle("TeamModeButton");
 		Assert.Equal(300, TestGame.find<TorsoControl>("Players/Player(Clone)/torso").getHealth());
 		Assert.Equal(180, TestGame.find<HeadControl>("Players/Player(Clone)/head").getHealth());
 	}
@@ -89,7 +83,7 @@ public class SettingsTests {
 	[Fact]
 	public void pauseMenuSwitchesBetweenItsMenuAndSettingsPages() {
 		TestGame.boot();
-		toBattle("TeamModeButton");
+		TestGame.toBattle("TeamModeButton");
 		TestGame.run("button Pause", "click PauseMenu/Menu/SettingsButton");
 		Assert.Null(GameObject.Find("PauseMenu/Menu"));
 		Assert.NotNull(GameObject.Find("PauseMenu/Settings/BloodCheckbox/Check"));

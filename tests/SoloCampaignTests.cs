@@ -10,7 +10,7 @@ public class SoloCampaignTests {
 	// From the menu to the solo setup; the battle button is left to the test.
 	static void openSolo() {
 		TestGame.boot();
-		TestGame.run("click Buttons/ModeButton", "frames 60", "click Buttons/SoloModeButton", "frames 60");
+		TestGame.toSetup("SoloModeButton");
 	}
 
 	// Hits the fighter's head (fighters counted from 1, the player first) with the part at the path

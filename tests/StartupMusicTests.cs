@@ -17,8 +17,8 @@ public class StartupMusicTests {
 
 	// Menu -> team mode -> a second player -> stage select -> Battle.
 	static void toBattle() {
-		TestGame.run("click Buttons/ModeButton", "frames 60", "click Buttons/TeamModeButton", "frames 60",
-			"click Buttons/AddPlayerButton", "click Buttons/StageSelectButton", "frames 60", "click BattleButton", "frames 60");
+		TestGame.toSetup("TeamModeButton");
+		TestGame.run("click Buttons/AddPlayerButton", "click Buttons/StageSelectButton", "frames 60", "click BattleButton", "frames 60");
 		Assert.Equal("Battle", SceneManager.GetActiveScene().name);
 	}
 

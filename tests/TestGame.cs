@@ -35,6 +35,17 @@ public static class TestGame {
 		return output.ToString().Substring(from);
 	}
 
+	// From the Menu through the mode select to Setup in that mode ("SoloModeButton", "TeamModeButton").
+	public static void toSetup(string modeButton) {
+		run("click Buttons/ModeButton", "frames 60", "click Buttons/" + modeButton, "frames 60");
+	}
+
+	// From the Menu to a battle in that mode.
+	public static void toBattle(string modeButton = "TeamModeButton") {
+		toSetup(modeButton);
+		run("click Buttons/StageSelectButton", "frames 60", "click BattleButton", "frames 60");
+	}
+
 	public static T find<T>(string path) where T : Component {
 		return GameObject.Find(path).GetComponent<T>();
 	}

@@ -8,7 +8,7 @@ public class TournamentTests {
 	static TournamentControl begin(int fighters, int seed = 6) {
 		TestGame.boot();
 		Random.InitState(seed);
-		TestGame.run("click Buttons/ModeButton", "frames 60", "click Buttons/TournamentModeButton", "frames 60");
+		TestGame.toSetup("TournamentModeButton");
 		for (int i = 4; i < fighters; i++) {
 			TestGame.run("click Buttons/AddPlayerButton");
 		}
