@@ -16,7 +16,6 @@ namespace UnityEngine {
 		public bool isStopped => !isPlaying;
 
 		public void Play() { wake(); playing = true; elapsed = 0; }
-		public void Stop() { wake(); playing = false; }
 		public void Clear() { }
 
 		// Unity starts a playOnAwake system when its object wakes; here that is when it is first seen on an active object.

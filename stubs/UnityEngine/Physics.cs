@@ -69,8 +69,6 @@ namespace UnityEngine {
 		public GameObject gameObject { get; internal set; }
 		public Transform transform { get; internal set; }
 		public Rigidbody2D rigidbody { get; internal set; }
-		public Collider2D collider { get; internal set; }      // the other side's collider
-		public Collider2D otherCollider { get; internal set; } // the receiver's own collider
 		public ContactPoint2D[] contacts { get; internal set; }
 		public Vector2 relativeVelocity { get; internal set; }
 	}
@@ -149,16 +147,16 @@ namespace UnityEngine {
 			Vector2 point = (ca + cb) * 0.5f;
 			Vector2 normal = (ca - cb).normalized;
 			if (normal == Vector2.zero) normal = Vector2.up;
-			Collision2D toA = about(b, a, point, normal, relativeVelocity);
-			Collision2D toB = about(a, b, point, -normal, -relativeVelocity);
+			Collision2D toA = about(b, point, normal, relativeVelocity);
+			Collision2D toB = about(a, point, -normal, -relativeVelocity);
 			a.gameObject.SendMessage("OnCollisionEnter2D", toA);
 			b.gameObject.SendMessage("OnCollisionEnter2D", toB);
 		}
 
-		static Collision2D about(Collider2D other, Collider2D self, Vector2 point, Vector2 normal, Vector2 relativeVelocity) =>
+		static Collision2D about(Collider2D other, Vector2 point, Vector2 normal, Vector2 relativeVelocity) =>
 			new Collision2D {
 				gameObject = other.gameObject, transform = other.transform, rigidbody = other.attachedRigidbody,
-				collider = other, otherCollider = self, relativeVelocity = relativeVelocity,
+				relativeVelocity = relativeVelocity,
 				contacts = new[] { new ContactPoint2D { point = point, normal = normal } },
 			};
 
