@@ -218,16 +218,21 @@ public class Host {
 		}
 	}
 
+	// The mouse goes onto the object and presses, in one frame.
+	private void press(GameObject go) {
+		frames(1, () => {
+			moveTo(go);
+			go.SendMessage("OnMouseDown");
+		});
+	}
+
 	// Press on the object in one frame, release on it in the next.
 	private void click(string path) {
 		GameObject go = target(path);
 		if (go == null) {
 			return;
 		}
-		frames(1, () => {
-			moveTo(go);
-			go.SendMessage("OnMouseDown");
-		});
+		press(go);
 		frames(1, () => {
 			go.SendMessage("OnMouseUp");
 			go.SendMessage("OnMouseUpAsButton");
@@ -241,10 +246,7 @@ public class Host {
 		if (go == null) {
 			return;
 		}
-		frames(1, () => {
-			moveTo(go);
-			go.SendMessage("OnMouseDown");
-		});
+		press(go);
 		Vector3 from = go.transform.position;
 		for (int i = 1; i <= 30; i++) {
 			Input.mousePosition = toScreen(new Vector3(Mathf.Lerp(from.x, x, Mathf.Min(i / 20f, 1)), from.y, 0));
