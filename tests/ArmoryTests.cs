@@ -19,7 +19,8 @@ public class ArmoryTests {
 		Assert.Equal("2", TestGame.find<SpriteRenderer>("Chests/KeyUnlock/Key/KeyNums/NumB").sprite.name);
 		Assert.Equal(19f, GameObject.Find("Chests/KeyUnlock/ProgressBar/ProgressBarFill").transform.localScale.x, 3);
 
-		TestGame.run("click Buttons/MenuButton", "frames 60", "click Buttons/ModeButton", "frames 60", "click Buttons/TeamModeButton", "frames 60");
+		TestGame.run("click Buttons/MenuButton", "frames 60");
+		TestGame.toSetup("TeamModeButton");
 		Assert.Equal("Setup", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 		Assert.Null(GameObject.Find("Chests"));
 	}
