@@ -15,10 +15,9 @@ public class StartupMusicTests {
 		return System.Array.FindIndex(all, a => a.isPlaying);
 	}
 
-	// Menu -> team mode -> a second player -> stage select -> Battle.
+	// Menu -> team mode -> stage select -> Battle.
 	static void toBattle() {
-		TestGame.toSetup("TeamModeButton");
-		TestGame.run("click Buttons/AddPlayerButton", "click Buttons/StageSelectButton", "frames 60", "click BattleButton", "frames 60");
+		TestGame.toBattle();
 		Assert.Equal("Battle", SceneManager.GetActiveScene().name);
 	}
 
