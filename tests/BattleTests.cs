@@ -16,13 +16,8 @@ public class BattleTests {
 			TestGame.run("click Players/PlayerSetup(Clone)#" + (4 - i) + "/MainMenu/RemoveButton");
 		}
 		if (armed > 0) {
-			string panel = "Players/PlayerSetup(Clone)#" + armed + "/";
-			TestGame.run("click " + panel + "MainMenu/EquipmentButton", "click " + panel + "CustomizeMenu/WeaponRButton");
-			PlayerSettings ps = TestGame.find<BattleSettingsControl>("BattleSettings").getPlayerSettingsArray()[armed - 1];
 			GameObject[] weapons = TestGame.find<ArmoryControl>("ArmoryController").weaponsR;
-			while (ps.weaponRNum == 0 || weapons[ps.weaponRNum].GetComponent<WeaponControl>().projectile == null) {
-				TestGame.run("click " + panel + "WeaponRMenu/NextButton");
-			}
+			TestGame.pick(armed, "WeaponR", p => p.weaponRNum > 0 && weapons[p.weaponRNum].GetComponent<WeaponControl>().projectile != null);
 		}
 		TestGame.run("click Buttons/StageSelectButton", "frames 60", "click BattleButton", "frames 30");
 		return TestGame.find<GameControl>("GameController");

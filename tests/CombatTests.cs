@@ -17,23 +17,12 @@ public class CombatTests {
 		} else {
 			TestGame.run("click Players/PlayerSetup(Clone)#4/MainMenu/RemoveButton", "click Players/PlayerSetup(Clone)#3/MainMenu/RemoveButton");
 			ArmoryControl armory = TestGame.find<ArmoryControl>("ArmoryController");
-			pick(1, "WeaponR", p => p.weaponRNum > 0 && armory.weaponsR[p.weaponRNum].GetComponent<WeaponControl>().projectile != null);
-			pick(2, "WeaponR", p => p.weaponRNum > 0);
-			pick(2, "ArmorHead", p => p.headArmorNum == 0);
+			TestGame.pick(1, "WeaponR", p => p.weaponRNum > 0 && armory.weaponsR[p.weaponRNum].GetComponent<WeaponControl>().projectile != null);
+			TestGame.pick(2, "WeaponR", p => p.weaponRNum > 0);
+			TestGame.pick(2, "ArmorHead", p => p.headArmorNum == 0);
 		}
 		TestGame.run("click Buttons/StageSelectButton", "frames 60", "click BattleButton", "frames 100");
 		return TestGame.find<GameControl>("GameController");
-	}
-
-	// Steps through the fighter's item menu in Setup until its settings hold what the test needs.
-	static void pick(int n, string menu, System.Func<PlayerSettings, bool> done) {
-		string panel = "Players/PlayerSetup(Clone)#" + n + "/";
-		PlayerSettings settings = TestGame.find<BattleSettingsControl>("BattleSettings").getPlayerSettingsArray()[n - 1];
-		TestGame.run("click " + panel + "MainMenu/EquipmentButton", "click " + panel + "CustomizeMenu/" + menu + "Button");
-		for (int i = 0; i < 15 && !done(settings); i++) {
-			TestGame.run("click " + panel + menu + "Menu/NextButton");
-		}
-		TestGame.run("click " + panel + menu + "Menu/BackButton", "click " + panel + "CustomizeMenu/BackButton");
 	}
 
 	static Transform part(GameControl game, int player, string name) {

@@ -46,6 +46,17 @@ public static class TestGame {
 		run("click Buttons/StageSelectButton", "frames 60", "click BattleButton", "frames 60");
 	}
 
+	// Steps through Setup fighter n's (from 1) item menu until its settings hold what the test needs.
+	public static void pick(int n, string menu, Func<PlayerSettings, bool> done) {
+		string panel = "Players/PlayerSetup(Clone)#" + n + "/";
+		PlayerSettings settings = find<BattleSettingsControl>("BattleSettings").getPlayerSettingsArray()[n - 1];
+		run("click " + panel + "MainMenu/EquipmentButton", "click " + panel + "CustomizeMenu/" + menu + "Button");
+		for (int i = 0; i < 15 && !done(settings); i++) {
+			run("click " + panel + menu + "Menu/NextButton");
+		}
+		run("click " + panel + menu + "Menu/BackButton", "click " + panel + "CustomizeMenu/BackButton");
+	}
+
 	public static T find<T>(string path) where T : Component {
 		return GameObject.Find(path).GetComponent<T>();
 	}
