@@ -8,7 +8,7 @@ public class AITests {
 
 	[Fact]
 	public void aiFighterPushesItsTorsoTowardsItsEnemyWithinASecondOfTheStart() {
-		GameObject[] players = BattleTests.battle(2).getPlayers();
+		GameObject[] players = TestGame.battle(2).getPlayers();
 		Assert.False(players[0].GetComponent<AIControl>().enabled); // the keyboard player
 		Assert.True(players[1].GetComponent<AIControl>().enabled);
 		Rigidbody2D torso = players[1].transform.Find("torso").GetComponent<Rigidbody2D>();
@@ -25,39 +25,39 @@ public class AITests {
 	[Fact]
 	public void aiFiresItsRangedWeaponWhenFacingItsEnemy() {
 		// the two stand level, the AI fighter's weapon pointing across at the other
-		GameObject[] players = BattleTests.battle(2, 2).getPlayers();
+		GameObject[] players = TestGame.battle(2, 2).getPlayers();
 		TestGame.run("frames 80");
 		Assert.NotNull(players[1].GetComponentInChildren<ProjectileControl>());
 	}
 
 	[Fact]
 	public void afterAHitFromAnotherFighterItTargetsThatFighter() {
-		GameObject[] players = BattleTests.battle().getPlayers();
+		GameObject[] players = TestGame.battle().getPlayers();
 		TestGame.run("frames 80");
 		int by = enemy(players[1]) == 2 ? 4 : 3; // an enemy it does not target
 		// a blow that lands turns it on the hitter half the time, when it next chooses an action
 		AIControl ai = players[1].GetComponent<AIControl>();
 		for (int i = 0; i < 600 && enemy(players[1]) != by - 1; i++) {
-			TestGame.run(TestGame.field<bool>(ai, "enemyHit") ? "frames 1" : BattleTests.hit(2, by, BattleTests.headOrHelmet(players[1])), "frames 1");
+			TestGame.run(TestGame.field<bool>(ai, "enemyHit") ? "frames 1" : TestGame.hit(2, by, TestGame.headOrHelmet(players[1])), "frames 1");
 		}
 		Assert.Equal(by - 1, enemy(players[1]));
 	}
 
 	[Fact]
 	public void afterItsEnemyDiesItTargetsTheOneLeft() {
-		GameObject[] players = BattleTests.battle(1).getPlayers();
+		GameObject[] players = TestGame.battle(1).getPlayers();
 		TestGame.run("frames 80");
 		int target = enemy(players[1]), other = target == 0 ? 2 : 0;
-		BattleTests.strike(target + 1, other + 1);
+		TestGame.strike(target + 1, other + 1);
 		TestGame.run("frames 2");
 		Assert.Equal(other, enemy(players[1]));
 	}
 
 	[Fact]
 	public void itsAIIsOffOnceItIsKilled() {
-		GameObject[] players = BattleTests.battle(2).getPlayers();
+		GameObject[] players = TestGame.battle(2).getPlayers();
 		TestGame.run("frames 80");
-		BattleTests.strike(2, 1);
+		TestGame.strike(2, 1);
 		Assert.False(players[1].GetComponent<AIControl>().enabled);
 	}
 }

@@ -5,56 +5,9 @@ using UnityEngine.UI;
 using Xunit;
 
 public class BattleTests {
-	// A team battle from the menus, run until the scene is in; removed is how many of the last
-	// setup panels are removed first (the first two fighters stay); fighter armed (from 1) gets its
-	// right-hand weapon stepped on to one that fires.
-	public static GameControl battle(int removed = 0, int armed = 0) {
-		TestGame.boot();
-		Random.InitState(3);
-		TestGame.toSetup("TeamModeButton");
-		for (int i = 0; i < removed; i++) {
-			TestGame.run("click Players/PlayerSetup(Clone)#" + (4 - i) + "/MainMenu/RemoveButton");
-		}
-		if (armed > 0) {
-			GameObject[] weapons = TestGame.find<ArmoryControl>("ArmoryController").weaponsR;
-			TestGame.pick(armed, "WeaponR", p => p.weaponRNum > 0 && weapons[p.weaponRNum].GetComponent<WeaponControl>().projectile != null);
-		}
-		TestGame.run("click Buttons/StageSelectButton", "frames 60", "click BattleButton", "frames 30");
-		return TestGame.find<GameControl>("GameController");
-	}
-
-	// Hits fighter victim's head (its helmet while there is one) with fighter by's weapon, a frame
-	// apart, until the victim is dead or, with spare, one hit from it. Fighters count from 1.
-	public static void strike(int victim, int by, bool spare = false) {
-		GameObject[] players = TestGame.find<GameControl>("GameController").getPlayers();
-		GameObject v = players[victim - 1];
-		WeaponControl weapon = players[by - 1].GetComponent<PlayerControl>().weaponHjR.GetComponent<WeaponControl>();
-		HeadControl head = v.transform.Find("head").GetComponent<HeadControl>();
-		for (int n = 0; n < 100 && v.GetComponent<PlayerControl>().getKilledByPlayer() == null; n++) {
-			string part = headOrHelmet(v);
-			if (spare && part == "head" && TestGame.field<int>(head, "curHealth") <= weapon.damage) {
-				return;
-			}
-			TestGame.run(hit(victim, by, part), "frames 1");
-		}
-	}
-
-	// The part a blow to the head lands on.
-	public static string headOrHelmet(GameObject fighter) {
-		if (fighter.transform.Find("head").gameObject.layer == LayerMask.NameToLayer("Player")) {
-			return "head";
-		}
-		return fighter.GetComponentsInChildren<ArmorControl>().First(a => a.armorType == "head").name;
-	}
-
-	public static string hit(int victim, int by, string part) {
-		GameObject attacker = TestGame.find<GameControl>("GameController").getPlayers()[by - 1];
-		return "hit Players/Player(Clone)#" + by + "/" + attacker.GetComponent<PlayerControl>().weaponHjR.name + " Players/Player(Clone)#" + victim + "/" + part;
-	}
-
 	[Fact]
 	public void teamBattleSpawnsFourFightersOnTheirSidesAndReleasesThemAfterTheIcons() {
-		GameControl game = battle();
+		GameControl game = TestGame.battle();
 		GameObject[] players = game.getPlayers();
 		Assert.Equal(4, players.Length);
 		for (int i = 0; i < 4; i++) {
@@ -74,7 +27,7 @@ public class BattleTests {
 
 	[Fact]
 	public void steeringPushesTheTorsoAndFireShootsOnceReloaded() {
-		GameControl game = battle(2, 1);
+		GameControl game = TestGame.battle(2, 1);
 		Rigidbody2D torso = TestGame.find<Rigidbody2D>("Players/Player(Clone)/torso");
 		TestGame.run("frames 80", "axis Keyboard1-Horizontal 1", "frames 1", "axis Keyboard1-Horizontal 0");
 		Assert.True(torso.velocity.x > 0);
@@ -90,7 +43,7 @@ public class BattleTests {
 
 	[Fact]
 	public void fighterStuckOutsideTheSafeZoneIsWarnedThenThrownToTheCentre() {
-		GameControl game = battle(2);
+		GameControl game = TestGame.battle(2);
 		TestGame.run("frames 80");
 		Rigidbody2D torso = game.getPlayers()[0].transform.Find("torso").GetComponent<Rigidbody2D>();
 		torso.position = new Vector2(-19.5f, 0); // against the left wall, still
@@ -105,12 +58,12 @@ public class BattleTests {
 
 	[Fact]
 	public void cameraFramesTheFightersAndMovesOnWhenOneDies() {
-		GameControl game = battle(2);
+		GameControl game = TestGame.battle(2);
 		TestGame.run("frames 80");
 		Transform cam = GameObject.Find("CameraController").transform;
 		GameObject[] players = game.getPlayers();
 		Assert.Equal((players[0].transform.position.x + players[1].transform.position.x) / 2, cam.position.x, 1);
-		strike(2, 1);
+		TestGame.strike(2, 1);
 		Assert.Same(players[0], TestGame.field<GameObject[]>(TestGame.find<CameraControl>("CameraController"), "_players")[1]);
 		TestGame.run("frames 200");
 		Assert.True(cam.position.x < -10); // glided over to the one left, on the left
@@ -118,9 +71,9 @@ public class BattleTests {
 
 	[Fact]
 	public void pauseStopsTimeResumesAtTheEarlierScaleAndIsRefusedAfterAWinner() {
-		battle(2);
+		TestGame.battle(2);
 		// a hit starts a short slow motion
-		TestGame.run("frames 80", hit(2, 1, "torso"), "frames 1");
+		TestGame.run("frames 80", TestGame.hit(2, 1, "torso"), "frames 1");
 		Assert.Equal(0.1f, Time.timeScale);
 		TestGame.run("button Pause");
 		Assert.True(GameControl.paused);
@@ -131,7 +84,7 @@ public class BattleTests {
 		Assert.False(GameControl.paused);
 		Assert.Equal(0.1f, Time.timeScale);
 
-		strike(2, 1);
+		TestGame.strike(2, 1);
 		TestGame.run("button Pause");
 		Assert.False(GameControl.paused);
 		Assert.Null(GameObject.Find("PauseMenu"));
@@ -139,7 +92,7 @@ public class BattleTests {
 
 	[Fact]
 	public void steamOverlayPausesAndThePauseMenusRestartGoesBackToSetup() {
-		battle(2);
+		TestGame.battle(2);
 		TestGame.run("frames 80", "overlay", "frames 1");
 		Assert.True(GameControl.paused);
 		Assert.Equal(0f, Time.timeScale);
@@ -151,9 +104,9 @@ public class BattleTests {
 
 	[Fact]
 	public void killingTheOtherTeamShowsItsWinnerIconAfterTheSlowMotion() {
-		GameControl game = battle(2);
+		GameControl game = TestGame.battle(2);
 		TestGame.run("frames 80");
-		strike(2, 1);
+		TestGame.strike(2, 1);
 		Assert.Equal(3, game.getWinnerCode()); // team 0 won
 		Assert.Equal(0.1f, Time.timeScale);
 		TestGame.run("frames 160");
@@ -169,13 +122,13 @@ public class BattleTests {
 	[Fact]
 	public void bothLastFightersDyingIsATie() {
 		// each is one hit from death; a shot and a blow land in the same frame
-		GameControl game = battle(2, 1);
+		GameControl game = TestGame.battle(2, 1);
 		TestGame.run("frames 80");
-		strike(2, 1, true);
-		strike(1, 2, true);
+		TestGame.strike(2, 1, true);
+		TestGame.strike(1, 2, true);
 		TestGame.run("button Keyboard1-Fire");
 		string shot = "Players/Player(Clone)#1/" + game.getPlayers()[0].GetComponentInChildren<ProjectileControl>().name;
-		TestGame.run("hit " + shot + " Players/Player(Clone)#2/head", hit(1, 2, "head"), "frames 1");
+		TestGame.run("hit " + shot + " Players/Player(Clone)#2/head", TestGame.hit(1, 2, "head"), "frames 1");
 		Assert.Equal(0, game.getWinnerCode());
 		TestGame.run("frames 160");
 		Assert.Equal(1f, GameObject.Find("WinnerIcon/Tie").GetComponent<SpriteRenderer>().color.a, 1);
