@@ -61,7 +61,10 @@ public class ArmoryTests {
 		TestGame.run("click Chests/Chest5");
 		Assert.False(TestGame.find<ChestControl>("Chests/Chest5").isOpen);
 		Assert.Equal(unlocked, armory.getUnlockedCount("weaponsT"));
-		Assert.True(TestGame.find<SpriteRenderer>("Chests/KeyUnlock/Key/KeyNums/NumA").color.g < 0.5f); // red, fading back
+		SpriteRenderer num = TestGame.find<SpriteRenderer>("Chests/KeyUnlock/Key/KeyNums/NumA");
+		Assert.True(num.color.g < 0.5f); // red, fading back
+		TestGame.run("frames 60");
+		Assert.Equal(Color.white, num.color); // KeyNumFlash: white again within a second
 	}
 
 	[Fact]

@@ -53,20 +53,6 @@ public class EffectsTests {
 	}
 
 	[Fact]
-	public void flashedKeyNumberIsWhiteAgainAfterASecond() {
-		TestGame.boot();
-		TestGame.toSetup("SoloModeButton");
-		// the five starting keys open five chests; the sixth finds none left
-		TestGame.run("click Chests/Chest0", "click Chests/Chest1", "click Chests/Chest2", "click Chests/Chest3",
-			"click Chests/Chest4", "click Chests/Chest5");
-		SpriteRenderer num = TestGame.find<SpriteRenderer>("Chests/KeyUnlock/Key/KeyNums/NumA");
-		Assert.True(num.color.g < 0.1f);
-
-		TestGame.run("frames 60");
-		Assert.Equal(Color.white, num.color);
-	}
-
-	[Fact]
 	public void finishedEffectStaysWhilePausedAndGoesAfterResuming() {
 		TestGame.boot();
 		TestGame.toBattle();
