@@ -31,12 +31,14 @@ namespace UnityEngine {
 			foreach (MonoBehaviour mb in Scripts())
 				if (mb.awoken && !mb.started && Runs(mb)) { mb.started = true; Logged(mb, "Start"); }
 			inputEvents?.Invoke();
-			// as Unity does, what the mouse events made starts before the Updates, unless it is being destroyed
-			foreach (MonoBehaviour mb in Scripts())
+			// as Unity does, what the mouse events made starts before the Updates, unless it is being destroyed;
+			// a script made from here on starts only next frame, so this one list serves the Updates too
+			MonoBehaviour[] scripts = Scripts();
+			foreach (MonoBehaviour mb in scripts)
 				if (mb.awoken && !mb.started && Runs(mb) && !Doomed(mb)) { mb.started = true; Logged(mb, "Start"); }
-			foreach (MonoBehaviour mb in Scripts())
+			foreach (MonoBehaviour mb in scripts)
 				if (mb.started && Runs(mb)) Logged(mb, "Update");
-			foreach (MonoBehaviour mb in Scripts())
+			foreach (MonoBehaviour mb in scripts)
 				if (mb.started && Runs(mb)) Logged(mb, "LateUpdate");
 			foreach (var due in timedDestroys.Where(d => d.time <= Time.time).ToArray()) {
 				timedDestroys.Remove(due);
