@@ -1,6 +1,5 @@
 // A plain stand-in for Unity's engine: a ParticleSystem without particles. It keeps its settings and
 // plays for its duration: a playing system that does not loop stops once its duration has passed.
-using System.Linq;
 
 namespace UnityEngine {
 	public class ParticleSystem : Component {
@@ -27,8 +26,8 @@ namespace UnityEngine {
 
 		/// <summary>Advances every live system on an active object by dt seconds of scaled time.</summary>
 		internal static void AdvanceAll(float dt) {
-			foreach (ParticleSystem ps in EngineHost.Live<ParticleSystem>().ToArray()) {
-				if (ps == null || !ps.gameObject.activeInHierarchy) continue;
+			foreach (ParticleSystem ps in EngineHost.Live<ParticleSystem>()) {
+				if (!ps.gameObject.activeInHierarchy) continue;
 				ps.wake();
 				if (!ps.playing) continue;
 				ps.elapsed += dt;

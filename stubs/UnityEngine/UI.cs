@@ -2,7 +2,6 @@
 // a simple mesh (one quad of six vertices per character) at the end of a frame in which it changed, and
 // the mesh effects on its object modify it, as Unity's canvas rebuild does.
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine {
@@ -44,8 +43,8 @@ namespace UnityEngine.UI {
 
 		/// <summary>Rebuilds every changed graphic on an active object: its mesh, then each enabled mesh effect on its object in order.</summary>
 		internal static void RebuildDirty() {
-			foreach (Graphic g in EngineHost.Live<Graphic>().ToArray()) {
-				if (g == null || !g.dirty || !g.IsActive()) continue;
+			foreach (Graphic g in EngineHost.Live<Graphic>()) {
+				if (!g.dirty || !g.IsActive()) continue;
 				g.dirty = false;
 				List<UIVertex> verts = new List<UIVertex>();
 				g.populateMesh(verts);
