@@ -83,8 +83,6 @@ namespace UnityEngine {
 			}
 		}
 
-		static readonly MethodInfo memberwiseClone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
-
 		static object CopyValue(object value, Dictionary<Object, Object> map) {
 			if (value == null) return null;
 			if (value is Object o) return map.TryGetValue(o, out Object mapped) ? mapped : o;
@@ -97,14 +95,6 @@ namespace UnityEngine {
 			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) {
 				var copy = (IList)Activator.CreateInstance(type);
 				foreach (object item in (IList)value) copy.Add(CopyValue(item, map));
-				return copy;
-			}
-			if (!type.IsValueType && type.Assembly == typeof(Object).Assembly) {
-				// a plain engine helper object (not an asset): its own copy
-				object copy = memberwiseClone.Invoke(value, null);
-				for (Type t = type; t != typeof(object); t = t.BaseType)
-					foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-						f.SetValue(copy, CopyValue(f.GetValue(value), map));
 				return copy;
 			}
 			return value;
