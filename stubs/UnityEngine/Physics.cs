@@ -2,7 +2,6 @@
 // forces only change them; contacts come from the host through Physics2D.SendContact.
 using System.Collections.Generic;
 using System.Linq;
-using System.Runtime.CompilerServices;
 
 namespace UnityEngine {
 	public class Rigidbody2D : Component {
@@ -99,15 +98,7 @@ namespace UnityEngine {
 
 	public static class Physics2D {
 		public static Vector2 gravity { get; set; } = new Vector2(0, -9.81f);
-		static readonly HashSet<(Collider2D, Collider2D)> ignored = new HashSet<(Collider2D, Collider2D)>(new SamePair());
-
-		// Pairs of the very same colliders (Object.Equals would let two destroyed colliders match).
-		sealed class SamePair : IEqualityComparer<(Collider2D, Collider2D)> {
-			public bool Equals((Collider2D, Collider2D) p, (Collider2D, Collider2D) q) =>
-				ReferenceEquals(p.Item1, q.Item1) && ReferenceEquals(p.Item2, q.Item2);
-			public int GetHashCode((Collider2D, Collider2D) p) =>
-				System.HashCode.Combine(RuntimeHelpers.GetHashCode(p.Item1), RuntimeHelpers.GetHashCode(p.Item2));
-		}
+		static readonly HashSet<(Collider2D, Collider2D)> ignored = new HashSet<(Collider2D, Collider2D)>();
 
 		public static void IgnoreCollision(Collider2D a, Collider2D b, bool ignore = true) {
 			if (ignore) ignored.Add((a, b));
