@@ -599,18 +599,10 @@ public static partial class Scenes {
 		cursorController();
 	}
 
-	// The Tournament scene: the bracket, the glows on the next pair, its buttons and confetti; the
-	// fighters' panels are added by BattleSettings.
+	// The Tournament scene: the glows on the next pair, its buttons and confetti; the fighters' panels
+	// are added by BattleSettings, which TournamentControl places.
 	static void tournament() {
 		obj("Players");
-		// the 15 bracket spots (as TournamentControl places them): 8 first-round, 4, 2, the centre
-		GameObject bracket = obj("Bracket");
-		for (int i = 0; i < 15; i++) {
-			float side = (i < 8 ? i / 4 : i < 12 ? (i - 8) / 2 : i - 12) == 0 ? -1 : 1;
-			Vector2 p = i < 8 ? new Vector2(side * (i % 2 == 0 ? 13 : 5), i % 4 < 2 ? 10 : -10)
-				: i < 12 ? new Vector2(side * 9, i % 2 == 0 ? 5 : -5) : i < 14 ? new Vector2(side * 5, 0) : Vector2.zero;
-			sprite(obj("Spot" + i, bracket, p.x, p.y - 2.5f), 4, 0.3f).sortingLayerName = "Background";
-		}
 		GameObject glow = obj("Glow");
 		// unseen until TournamentControl pulses them
 		sprite(obj("A", glow), 5, 6).color = Color.clear;
