@@ -307,13 +307,12 @@ public static partial class Scenes {
 	}
 
 	// The cape: three hanging segments, the first ("joint_A") hooked to the torso's capePoint; each
-	// segment has an inner (team colour), an outer and an outer_outline sprite.
+	// segment has an inner (team colour) and an outer_outline sprite.
 	static GameObject capePrefab() {
 		GameObject root = obj("Cape");
 		CapeControl cc = root.AddComponent<CapeControl>();
 		string[] segments = { "joint_A", "joint_B", "joint_C" };
 		cc.innerCape = new GameObject[segments.Length];
-		cc.outerCape = new GameObject[segments.Length];
 		GameObject last = null;
 		for (int i = 0; i < segments.Length; i++) {
 			GameObject seg = obj(segments[i], root, 0, -0.6f * i);
@@ -327,8 +326,6 @@ public static partial class Scenes {
 			}
 			cc.innerCape[i] = obj("inner", seg);
 			sprite(cc.innerCape[i], 0.9f - 0.1f * i, 0.6f).sortingLayerName = "Player";
-			cc.outerCape[i] = obj("outer", seg);
-			sprite(cc.outerCape[i], 1 - 0.1f * i, 0.65f).sortingLayerName = "Player";
 			sprite(obj("outer_outline", seg), 1.05f - 0.1f * i, 0.7f).sortingLayerName = "Outline";
 			last = seg;
 		}
