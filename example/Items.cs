@@ -15,9 +15,10 @@ public static partial class Scenes {
 	// Boot scene: the item holders and every prefab.
 	static void startupItems() {
 		// effects the fighters, weapons and walls spawn
+		// (no SparkEffect: no hit pushes with "spark")
 		GameObject blood = effect("BloodEffect", 0.6f, 0.4f), block = effect("BlockEffect", 0.4f, 0.5f),
-			spark = effect("SparkEffect", 0.3f, 0.3f), spray = effect("SprayEffect", 1.5f, 0.3f),
-			explosion = effect("ExplosionEffect", 0.8f, 1.5f), muzzle = effect("MuzzleEffect", 0.2f, 0.3f);
+			spray = effect("SprayEffect", 1.5f, 0.3f), explosion = effect("ExplosionEffect", 0.8f, 1.5f),
+			muzzle = effect("MuzzleEffect", 0.2f, 0.3f);
 		rubblePrefab = effect("RubbleEffect", 1f, 0.5f);
 		GameObject crack = obj("WallCrack");
 		sprite(crack, 1.2f, 0.6f).sortingLayerName = "Wall";
@@ -34,8 +35,8 @@ public static partial class Scenes {
 		GameObject cape = capePrefab();
 
 		// the fighter and the setup panel with its preview fighter
-		fighterPrefab = EngineHost.MakePrefab(fighter(false, blood, block, spark, spray, damageText, cape, explosion));
-		GameObject panel = setupPanel(fighter(true, blood, block, spark, spray, damageText, cape, explosion));
+		fighterPrefab = EngineHost.MakePrefab(fighter(false, blood, block, spray, damageText, cape, explosion));
+		GameObject panel = setupPanel(fighter(true, blood, block, spray, damageText, cape, explosion));
 
 		ArmoryControl armory = obj("ArmoryController").AddComponent<ArmoryControl>();
 		// Hair, beards and mouths: index 0 of hair and beards is "none"; every mouth is real.
@@ -219,14 +220,13 @@ public static partial class Scenes {
 
 	// The fighter: torso, head and eight limbs as direct children with the names, tags, joints and
 	// scripts the game finds. The battle one carries a switched-off AIControl; the preview has none.
-	static GameObject fighter(bool onSetupMenu, GameObject blood, GameObject block, GameObject spark, GameObject spray,
-		GameObject damageText, GameObject cape, GameObject explosion) {
+	static GameObject fighter(bool onSetupMenu, GameObject blood, GameObject block, GameObject spray, GameObject damageText,
+		GameObject cape, GameObject explosion) {
 		GameObject root = obj("Player");
 		PlayerControl pc = root.AddComponent<PlayerControl>();
 		pc.onSetupMenu = onSetupMenu;
 		pc.BloodEffect = blood;
 		pc.BlockEffect = block;
-		pc.SparkEffect = spark;
 		pc.SprayEffect = spray;
 		pc.DamageText = damageText;
 		pc.Cape = cape;
