@@ -555,18 +555,9 @@ public static partial class Scenes {
 		}
 		bool rematch = bs.gameMode == "team" || bs.gameMode == "titan";
 		game.winnerIcons[7] = button(winner, "ResultButton", "rematchButton", rematch ? "Rematch" : "Continue", true, false, 0, -4).gameObject;
-		GameObject keyUnlock = game.winnerIcons[8] = obj("KeyUnlock", winner, 0, -2);
-		GameObject key = obj("Key", keyUnlock);
-		sprite(key, 1, 1);
-		GameObject keyNums = obj("KeyNums", key);
-		sprite(obj("NumA", keyNums), 0.4f, 0.6f);
-		sprite(obj("NumB", keyNums), 0.4f, 0.6f);
-		obj("KeyEffect", key).AddComponent<ParticleSystem>().playOnAwake = false;
-		GameObject bar = obj("ProgressBar", keyUnlock, 0, -1);
-		sprite(bar, 2, 0.3f);
-		GameObject fill = obj("ProgressBarFill", bar, -1, 0);
-		sprite(fill, 0.05f, 0.3f);
-		game.keyProgressFill = fill.transform;
+		GameObject keyUnlock = game.winnerIcons[8] = keyPanel(winner, 0, -2);
+		obj("KeyEffect", keyUnlock.transform.Find("Key").gameObject).AddComponent<ParticleSystem>().playOnAwake = false;
+		game.keyProgressFill = keyUnlock.transform.Find("ProgressBar/ProgressBarFill");
 		for (int i = 0; i < game.winnerIcons.Length; i++) {
 			game.winnerIcons[i].SetActive(false);
 		}

@@ -302,12 +302,8 @@ public static partial class Scenes {
 	// Chests (solo only): the key counter and progress bar, and one chest per unlock type.
 	static void chests() {
 		GameObject chests = obj("Chests");
-		GameObject keyUnlock = obj("KeyUnlock", chests, -14, -5);
-		GameObject keyNums = obj("KeyNums", obj("Key", keyUnlock));
-		SpriteRenderer numA = sprite(obj("NumA", keyNums), 0.4f, 0.6f);
-		sprite(obj("NumB", keyNums), 0.4f, 0.6f);
-		keyUnlock.AddComponent<KeyNumFlash>().keyNum = numA;
-		obj("ProgressBarFill", obj("ProgressBar", keyUnlock, 0, -1));
+		GameObject keyUnlock = keyPanel(chests, -14, -5);
+		keyUnlock.AddComponent<KeyNumFlash>().keyNum = keyUnlock.transform.Find("Key/KeyNums/NumA").GetComponent<SpriteRenderer>();
 		string[] types = { "headArmors", "torsoArmors", "armArmors", "legArmors", "weaponsLR", "weaponsT" };
 		string[] labels = { "Helmet chest", "Chest armour chest", "Arm armour chest", "Leg armour chest", "One-handed weapon chest", "Two-handed weapon chest" };
 		for (int i = 0; i < types.Length; i++) {
@@ -332,6 +328,17 @@ public static partial class Scenes {
 			cc.curNums = new[] { sprite(obj("Ones", cur), 0.4f, 0.6f), sprite(obj("Tens", cur), 0.4f, 0.6f) };
 			cc.totalNums = new[] { sprite(obj("Tens", total), 0.4f, 0.6f), sprite(obj("Ones", total), 0.4f, 0.6f) };
 		}
+	}
+
+	// A KeyUnlock panel (the Setup chests' and the battle result's): the key's two digits NumA and NumB,
+	// and the progress bar's fill.
+	static GameObject keyPanel(GameObject parent, float x, float y) {
+		GameObject keyUnlock = obj("KeyUnlock", parent, x, y);
+		GameObject keyNums = obj("KeyNums", obj("Key", keyUnlock));
+		sprite(obj("NumA", keyNums), 0.4f, 0.6f);
+		sprite(obj("NumB", keyNums), 0.4f, 0.6f);
+		obj("ProgressBarFill", obj("ProgressBar", keyUnlock, 0, -1));
+		return keyUnlock;
 	}
 
 	static void stageSelect() {
