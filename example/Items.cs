@@ -573,14 +573,7 @@ public static partial class Scenes {
 		button(page, "MenuButton", "menuFromBattleButton", "Quit to menu", true, false, 0, -1.5f);
 		GameObject settings = obj("Settings", pause);
 		button(settings, "BackButton", "pauseMenuButton", "Back", false, false, 0, -3);
-		string[] boxes = { "Blood", "Shadows", "WeaponTrails" };
-		bool[] shown = { bs.showBlood, bs.showShadows, bs.showWeaponTrails };
-		for (int i = 0; i < boxes.Length; i++) {
-			ButtonControl box = button(settings, boxes[i] + "Checkbox", "toggle" + boxes[i] + "Button", "Show " + boxes[i].ToLower(),
-				false, false, -4 + 4 * i, 1);
-			box.isCheckBox = true;
-			sprite(obj("Check", box.gameObject), 0.8f, 0.8f).gameObject.SetActive(shown[i]);
-		}
+		checkboxes(settings, -4, 4, 1);
 		settings.SetActive(false);
 		pause.SetActive(false);
 

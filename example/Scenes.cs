@@ -242,14 +242,7 @@ public static partial class Scenes {
 	}
 
 	static void settings() {
-		GameObject checkboxes = obj("Checkboxes");
-		string[] boxes = { "Blood", "Shadows", "WeaponTrails" };
-		string[] labels = { "Show blood", "Show shadows", "Show weapon trails" };
-		for (int i = 0; i < 3; i++) {
-			ButtonControl bc = button(checkboxes, boxes[i] + "Checkbox", "toggle" + boxes[i] + "Button", labels[i], false, false, -6 + 6 * i, -5);
-			bc.isCheckBox = true;
-			sprite(obj("Check", bc.gameObject), 0.8f, 0.8f);
-		}
+		checkboxes(obj("Checkboxes"), -6, 6, -5);
 		// The sliders: the object name is the PlayerPrefs key, the track is centred on x 0.
 		var sliders = new (string name, string function, string label, string units, int min, int max, int value)[] {
 			("MusicVolume", "musicSlider", "Music volume", "%", 0, 100, 50),
@@ -276,6 +269,20 @@ public static partial class Scenes {
 		}
 		button(null, "MenuButton", "menuButton", "Back to menu", true, true, -13, -8);
 		cursorController();
+	}
+
+	// The blood, shadows and weapon trails checkboxes in a row (Settings and the pause menu's settings),
+	// each with the "Check" mark it toggles, shown as BattleSettings has them.
+	static void checkboxes(GameObject parent, float x, float step, float y) {
+		BattleSettingsControl bs = GameObject.Find("BattleSettings").GetComponent<BattleSettingsControl>();
+		string[] boxes = { "Blood", "Shadows", "WeaponTrails" };
+		string[] labels = { "Show blood", "Show shadows", "Show weapon trails" };
+		bool[] shown = { bs.showBlood, bs.showShadows, bs.showWeaponTrails };
+		for (int i = 0; i < boxes.Length; i++) {
+			ButtonControl bc = button(parent, boxes[i] + "Checkbox", "toggle" + boxes[i] + "Button", labels[i], false, false, x + step * i, y);
+			bc.isCheckBox = true;
+			sprite(obj("Check", bc.gameObject), 0.8f, 0.8f).gameObject.SetActive(shown[i]);
+		}
 	}
 
 	static void modeSelect() {
