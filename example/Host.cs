@@ -127,16 +127,16 @@ public class Host {
 	// Runs frames; the mouse stays over the hovered object (OnMouseOver each frame) while a ray would hit it.
 	// mouse runs in the first frame where Unity sends mouse events, after the Starts and before the Updates.
 	private void frames(int count, Action mouse = null) {
+		Action events = () => {
+			if (hovered != null && hittable(hovered)) {
+				hovered.SendMessage("OnMouseOver");
+			} else {
+				leave();
+			}
+			mouse?.Invoke();
+			mouse = null;
+		};
 		for (int i = 0; i < count && !Application.quitRequested; i++) {
-			Action events = () => {
-				if (hovered != null && hittable(hovered)) {
-					hovered.SendMessage("OnMouseOver");
-				} else {
-					leave();
-				}
-				mouse?.Invoke();
-				mouse = null;
-			};
 			try {
 				EngineHost.RunFrame(1f / 60f, events);
 			} catch (Exception e) {
