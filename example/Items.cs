@@ -499,10 +499,7 @@ public static partial class Scenes {
 		// GameController first: its Awake spawns the fighters that CameraControl's Awake reads.
 		GameControl game = obj("GameController").AddComponent<GameControl>();
 		game.Player = fighterPrefab;
-		GameObject cam = obj("CameraController");
-		cam.transform.position = new Vector3(0, 0, -10);
-		cam.AddComponent<Camera>().orthographicSize = 10;
-		cam.AddComponent<CameraControl>();
+		camera("CameraController", null).gameObject.AddComponent<CameraControl>();
 
 		// Walls (order top, bottom, left, right), scaled with the stage; each with its wood grain.
 		GameObject walls = obj("Walls");
