@@ -542,7 +542,6 @@ public static partial class Scenes {
 
 		// Winner icons by winner code (0 tie, 1 solo win, 2 solo loss, 3-6 teams 0-3), the result
 		// button [7], the key panel [8]; the confetti for the last solo level.
-		BattleSettingsControl bs = GameObject.Find("BattleSettings").GetComponent<BattleSettingsControl>();
 		GameObject winner = obj("WinnerIcon", null, 0, 3);
 		string[] iconNames = { "Tie", "SoloWin", "SoloLoss", "Team1Win", "Team2Win", "Team3Win", "Team4Win" };
 		game.winnerIcons = new GameObject[9];
@@ -550,8 +549,7 @@ public static partial class Scenes {
 			game.winnerIcons[i] = obj(iconNames[i], winner);
 			sprite(game.winnerIcons[i], 10, 2.5f).sortingLayerName = "UI";
 		}
-		bool rematch = bs.gameMode == "team" || bs.gameMode == "titan";
-		game.winnerIcons[7] = button(winner, "ResultButton", "rematchButton", rematch ? "Rematch" : "Continue", true, false, 0, -4).gameObject;
+		game.winnerIcons[7] = button(winner, "ResultButton", "rematchButton", "Continue", true, false, 0, -4).gameObject;
 		GameObject keyUnlock = game.winnerIcons[8] = keyPanel(winner, 0, -2);
 		obj("KeyEffect", keyUnlock.transform.Find("Key").gameObject).AddComponent<ParticleSystem>().playOnAwake = false;
 		game.keyProgressFill = keyUnlock.transform.Find("ProgressBar/ProgressBarFill");

@@ -272,16 +272,14 @@ public static partial class Scenes {
 	}
 
 	// The blood, shadows and weapon trails checkboxes in a row (Settings and the pause menu's settings),
-	// each with the "Check" mark it toggles, shown as BattleSettings has them.
+	// each with the "Check" mark it toggles, shown; BattleSettings sets the marks when the scene loads.
 	static void checkboxes(GameObject parent, float x, float step, float y) {
-		BattleSettingsControl bs = GameObject.Find("BattleSettings").GetComponent<BattleSettingsControl>();
 		string[] boxes = { "Blood", "Shadows", "WeaponTrails" };
 		string[] labels = { "Show blood", "Show shadows", "Show weapon trails" };
-		bool[] shown = { bs.showBlood, bs.showShadows, bs.showWeaponTrails };
 		for (int i = 0; i < boxes.Length; i++) {
 			ButtonControl bc = button(parent, boxes[i] + "Checkbox", "toggle" + boxes[i] + "Button", labels[i], false, false, x + step * i, y);
 			bc.isCheckBox = true;
-			sprite(obj("Check", bc.gameObject), 0.8f, 0.8f).gameObject.SetActive(shown[i]);
+			sprite(obj("Check", bc.gameObject), 0.8f, 0.8f);
 		}
 	}
 

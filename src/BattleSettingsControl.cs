@@ -185,6 +185,10 @@ public class BattleSettingsControl : MonoBehaviour
         {
             GameObject.Find("SfxController").GetComponent<SfxControl>().playOtherSfx(0);
             GameObject.Find("MusicController").GetComponent<MusicControl>().playLevelMusic();
+            GameObject checkboxes = GameObject.Find("GameController").GetComponent<GameControl>().pauseMenu.transform.Find("Settings").gameObject;
+            checkboxes.transform.Find("BloodCheckbox/Check").gameObject.SetActive(showBlood);
+            checkboxes.transform.Find("ShadowsCheckbox/Check").gameObject.SetActive(showShadows);
+            checkboxes.transform.Find("WeaponTrailsCheckbox/Check").gameObject.SetActive(showWeaponTrails);
         }
         else if(SceneManager.GetActiveScene().name == "Settings")
         {

@@ -83,10 +83,17 @@ public class SettingsTests {
 	[Fact]
 	public void pauseMenuSwitchesBetweenItsMenuAndSettingsPages() {
 		TestGame.boot();
+		toSettings();
+		TestGame.run("click Checkboxes/BloodCheckbox", "click MenuButton", "frames 60");
 		TestGame.toBattle("TeamModeButton");
 		TestGame.run("button Pause", "click PauseMenu/Menu/SettingsButton");
 		Assert.Null(GameObject.Find("PauseMenu/Menu"));
+		Assert.Null(GameObject.Find("PauseMenu/Settings/BloodCheckbox/Check")); // the saved setting
+		Assert.NotNull(GameObject.Find("PauseMenu/Settings/ShadowsCheckbox/Check"));
+
+		TestGame.run("click PauseMenu/Settings/BloodCheckbox");
 		Assert.NotNull(GameObject.Find("PauseMenu/Settings/BloodCheckbox/Check"));
+		Assert.Equal(1, PlayerPrefs.GetInt("ShowBlood"));
 
 		TestGame.run("click PauseMenu/Settings/BackButton");
 		Assert.NotNull(GameObject.Find("PauseMenu/Menu/ResumeButton"));
