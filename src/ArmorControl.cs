@@ -138,7 +138,7 @@ public class ArmorControl : MonoBehaviour, Target {
 					}
 
 					setOutlineColor();
-					_sfxControl.playHitSfx(rb,target.rigidbody);
+					if(_sfxControl!=null){_sfxControl.playHitSfx(rb,target.rigidbody);}
 					_playerControl.createDamageText(rb,target.rigidbody,dmg);
 				}
 			}//end if collided with projectile or damageable armor
@@ -212,12 +212,13 @@ public class ArmorControl : MonoBehaviour, Target {
 		if(transform.Find("thumb")!=null){transform.Find("thumb").Find("outline").GetComponent<SpriteRenderer>().color=new Color(1,skew,skew);}
 	}//-setOC
 
-	//arm and foot armor ignores the part its limb is hinged to; other armor ignores itself
+	//arm and foot armor ignores the part its limb is hinged to; other armor, or one whose joints are off, ignores itself
 	void setIgnoreTarget(){
 		if(armorType=="arm_l"||armorType=="arm_r"||armorType=="foot_l"||armorType=="foot_r")
 		{if(GetComponent<FixedJoint2D>().enabled&&GetComponent<FixedJoint2D>().connectedBody.GetComponent<HingeJoint2D>().enabled)
 			{ignoreTarget=GetComponent<FixedJoint2D>().connectedBody.GetComponent<HingeJoint2D>().connectedBody.gameObject;}}
 		else{ignoreTarget=gameObject;}
+		if(ignoreTarget==null){ignoreTarget=gameObject;}
 	}
 
 	//cuts the armor

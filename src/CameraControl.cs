@@ -81,7 +81,7 @@ public class CameraControl : MonoBehaviour {
          
             transform.position = new Vector3(newCamX, newCamY, transform.position.z);
          
-            if (transform.position.x < leftCamBounds && transform.position.x > rightCamBounds) {
+            if (leftCamBounds > rightCamBounds) {
                 print("Error: Camera could not be fit into bounds");
             }
         }
@@ -207,7 +207,7 @@ public class CameraControl : MonoBehaviour {
         float shortestDistance = Mathf.Infinity;
 
         for (int i = 0; i < _players.Length; i++) {
-            if (!isDead[i] && i != playerNum && !_players[i].transform.parent.Equals(killedByPlayer)) {
+            if (!isDead[i] && i != playerNum && !_players[i].transform.parent.gameObject.Equals(killedByPlayer)) {
                 float targetDistance = Vector2.Distance(_players[i].transform.Find("torso").position, 
                                                         _players[playerNum].transform.Find("torso").position);
                 if (targetDistance < shortestDistance) {

@@ -158,7 +158,7 @@ public class HeadControl : MonoBehaviour, Target
 						_playerControl.setKilledByPlayer(target.gameObject.transform.parent.gameObject);
 					}
 					setOutlineColor();
-					_sfxControl.playHitSfx(rb, target.rigidbody);
+					if(_sfxControl != null) _sfxControl.playHitSfx(rb, target.rigidbody);
 
 					_playerControl.createDamageText(rb, target.rigidbody, damage);
 				}

@@ -187,7 +187,7 @@ public class LimbControl : MonoBehaviour,Target{
           //red outline color
           setOutlineColor();
 
-          _sfxControl.playHitSfx(rb,target.rigidbody);
+          if (_sfxControl != null) _sfxControl.playHitSfx(rb,target.rigidbody);
           _playerControl.createDamageText(rb,target.rigidbody,damage);
         }
       }

@@ -108,7 +108,9 @@ public class TorsoControl : MonoBehaviour, Target {
 
                                 setOutlineColor();
 
-                                _sfxControl.playHitSfx(rb, target.rigidbody);
+                                if (_sfxControl != null) {
+                                    _sfxControl.playHitSfx(rb, target.rigidbody);
+                                }
 
                                 _playerControl.createDamageText(rb, target.rigidbody, damage);
                             }

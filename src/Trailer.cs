@@ -91,7 +91,6 @@ public class Trailer : MonoBehaviour {
     void setLayers(GameObject item)
     {
         SpriteRenderer[] rends = item.GetComponentsInChildren<SpriteRenderer> ();
-        item.GetComponent<SpriteRenderer>().sortingLayerName = "Player";
         
         foreach (SpriteRenderer child in rends)
         {
@@ -104,6 +103,7 @@ public class Trailer : MonoBehaviour {
                 child.sortingLayerName = "ItemBack";
             }   
         }
+        item.GetComponent<SpriteRenderer>().sortingLayerName = "Player";
     }
     
     GameObject pickItem()
