@@ -74,11 +74,11 @@ public class ButtonControl : MonoBehaviour, UIObject {
             }
         }
         // Back button functionality:
-        if (SceneManager.GetActiveScene().name != "Battle" && !TutorialControl.tutorialOn && isBackButton && CurtainControl.transitionState == 0) {
+        if (SceneManager.GetActiveScene().name != "Battle" && !TutorialControl.tutorialOn && isBackButton && CurtainControl.transitionState == CurtainControl.TransitionStates.Still) {
             if (Input.GetKeyDown(KeyCode.Escape)) {
                 _sfxControl.playButtonSfx(soundNum);
                 controllerUsed = 1;
-                CurtainControl.transitionState = 2;
+                CurtainControl.transitionState = CurtainControl.TransitionStates.Closing;
                 invokeTimer = invokeLength;
                 GameObject.Find("CursorController").GetComponent<CursorControl>().hideAllTextBoxes();
             }
@@ -90,7 +90,7 @@ public class ButtonControl : MonoBehaviour, UIObject {
 	void OnMouseEnter() {
 		// While a transition is running the button shows its standard tint and clears the textbox
 		// instead of reacting.
-		if (CurtainControl.transitionState == 0) {
+		if (CurtainControl.transitionState == CurtainControl.TransitionStates.Still) {
             if (buttonDown) {
                 buttonTint.color = colors[2];
             } else {
@@ -107,7 +107,7 @@ public class ButtonControl : MonoBehaviour, UIObject {
         _cursorTextBoxControl.setText("");
 	}
 	void OnMouseOver() {
-        if (CurtainControl.transitionState == 0) {
+        if (CurtainControl.transitionState == CurtainControl.TransitionStates.Still) {
             // Only moves from standard to hover, so a button held down keeps its pressed tint.
             if (buttonTint.color == colors[0]) {
                 buttonTint.color = colors[1];
@@ -119,7 +119,7 @@ public class ButtonControl : MonoBehaviour, UIObject {
         }
 	}
 	void OnMouseDown() {
-        if (CurtainControl.transitionState == 0) {
+        if (CurtainControl.transitionState == CurtainControl.TransitionStates.Still) {
             buttonTint.color = colors[2];
             buttonDown = true;
         }
@@ -131,13 +131,13 @@ public class ButtonControl : MonoBehaviour, UIObject {
 	/// Unity calls this only when the mouse is released over the same collider it was pressed on.
 	/// </summary>
 	void OnMouseUpAsButton() {
-        if (CurtainControl.transitionState == 0) {
+        if (CurtainControl.transitionState == CurtainControl.TransitionStates.Still) {
             buttonTint.color = colors[1];
             _sfxControl.playButtonSfx(soundNum);
             // Scene-changing buttons wait for the curtain through invokeTimer; others run their
             // function at once.
             if (sceneChange) {
-                CurtainControl.transitionState = 2;
+                CurtainControl.transitionState = CurtainControl.TransitionStates.Closing;
                 controllerUsed = 1;
                 invokeTimer = invokeLength;
                 GameObject.Find("CursorController").GetComponent<CursorControl>().hideAllTextBoxes();
@@ -151,7 +151,7 @@ public class ButtonControl : MonoBehaviour, UIObject {
 	}
     // Gamepad behaviors:
     public void gamepadEnter(TextBoxControl textBox, int gamepadNum) {
-        if (CurtainControl.transitionState == 0) {
+        if (CurtainControl.transitionState == CurtainControl.TransitionStates.Still) {
             if (buttonDown) {
                 buttonTint.color = colors[2];
             } else {
@@ -165,7 +165,7 @@ public class ButtonControl : MonoBehaviour, UIObject {
         textBox.setText("");
     }
     public void gamepadOver(TextBoxControl textBox, int gamepadNum) {
-        if (CurtainControl.transitionState == 0) {
+        if (CurtainControl.transitionState == CurtainControl.TransitionStates.Still) {
             if (buttonTint.color == colors[0]) {
                 buttonTint.color = colors[1];
                 textBox.setText(buttonName);
@@ -175,7 +175,7 @@ public class ButtonControl : MonoBehaviour, UIObject {
         }
     }
     public void gamepadDown(TextBoxControl textBox, int gamepadNum) {
-        if (CurtainControl.transitionState == 0) {
+        if (CurtainControl.transitionState == CurtainControl.TransitionStates.Still) {
             buttonTint.color = colors[2];
             buttonDown = true;
         }
@@ -183,13 +183,13 @@ public class ButtonControl : MonoBehaviour, UIObject {
     public void gamepadUp(TextBoxControl textBox, int gamepadNum) {
         // Released before the transition check, so the pressed state never sticks.
         buttonDown = false;
-        if (CurtainControl.transitionState == 0) {
+        if (CurtainControl.transitionState == CurtainControl.TransitionStates.Still) {
             buttonTint.color = colors[1];
             _sfxControl.playButtonSfx(soundNum);
             // Set here for both paths; the mouse path only sets it for scene changes.
             controllerUsed = 3;
             if (sceneChange) {
-                CurtainControl.transitionState = 2;
+                CurtainControl.transitionState = CurtainControl.TransitionStates.Closing;
                 invokeTimer = invokeLength;
                 GameObject.Find("CursorController").GetComponent<CursorControl>().hideAllTextBoxes();
             } else {

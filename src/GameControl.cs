@@ -138,7 +138,7 @@ public class GameControl : MonoBehaviour
 		// transition runs.
 		if(Input.GetButtonDown("Pause") && !TutorialControl.tutorialOn && winnerCode == -1)
 		{
-			if(CurtainControl.transitionState == 0)
+			if(CurtainControl.transitionState == CurtainControl.TransitionStates.Still)
 			{
 				// The sound index is chosen before pause() flips the flag: 0 when pausing, 1 when
 				// resuming.
@@ -635,7 +635,7 @@ public class GameControl : MonoBehaviour
 	{
 		if(!paused && winnerCode == -1)
 		{
-			if(CurtainControl.transitionState == 0)
+			if(CurtainControl.transitionState == CurtainControl.TransitionStates.Still)
 			{
 				paused = true;
 

@@ -105,7 +105,7 @@ public class SliderControl : MonoBehaviour, UIObject {
     }
 
     private void OnMouseEnter() {
-        if (CurtainControl.transitionState == 0) {
+        if (CurtainControl.transitionState == CurtainControl.TransitionStates.Still) {
             if (sliderDown) {
                 buttonTint.color = colors[2];
             } else {
@@ -124,7 +124,7 @@ public class SliderControl : MonoBehaviour, UIObject {
     }
 
     private void OnMouseOver() {
-        if (CurtainControl.transitionState == 0) {
+        if (CurtainControl.transitionState == CurtainControl.TransitionStates.Still) {
             // make sure color is set to ready if mouse was over this during intro teleport
             if (buttonTint.color == colors[0]) {
                 buttonTint.color = colors[1];
@@ -137,7 +137,7 @@ public class SliderControl : MonoBehaviour, UIObject {
     }
 
     private void OnMouseDown() {
-        if (CurtainControl.transitionState == 0) {
+        if (CurtainControl.transitionState == CurtainControl.TransitionStates.Still) {
             cursorNum = 0;
             buttonTint.color = colors[2];
             sliderDown = true;
@@ -145,7 +145,7 @@ public class SliderControl : MonoBehaviour, UIObject {
     }
 
     private void OnMouseUp() {
-        if (CurtainControl.transitionState == 0 && sliderDown) {
+        if (CurtainControl.transitionState == CurtainControl.TransitionStates.Still && sliderDown) {
             _sfxControl.playButtonSfx(soundNum);
 
             PlayerPrefs.SetInt(gameObject.name, slideValue);
