@@ -153,7 +153,7 @@ public class TournamentControl : MonoBehaviour {
 		int temp;
 		int gapLoc; // location of the gap where the null players are ie. 1 0 -1 | 4 5
 		// Free slots past the fighters plus one; e.g. 5 fighters gives 8 - 6 = 2 gaps to spread.
-		int extraSpace = 8 - (_playerSettings.Length + 1);
+		int extraSpace = roster.Length - (_playerSettings.Length + 1);
 
 		//Shuffling first few
 		for (int i = 0; i < _playerSettings.Length - 1; i++) {
