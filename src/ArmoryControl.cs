@@ -181,12 +181,10 @@ public class ArmoryControl : MonoBehaviour {
 			keyCount += (int)tempKey; keyProgress = tempKey % 1;
 			if (keyCount > 99){keyCount = 99;}
 		}else{//progress bar update
-			float a;
 			Transform progressFill = GameObject.Find("Chests/KeyUnlock/ProgressBar/ProgressBarFill").transform;
 			Vector3 newSize = progressFill.localScale;
 			// Progress 0.5 fills 19 of the bar's 38 units of x scale.
-			a = keyProgress*progressBarMaxSize;
-			newSize.x = a;
+			newSize.x = keyProgress*progressBarMaxSize;
 			progressFill.localScale=newSize;					
 		}
 	}
@@ -287,7 +285,7 @@ public class ArmoryControl : MonoBehaviour {
 		int sPos=2;
 		// The decode subtracts the same offsets written by statsToString, 65 for keys and 66 for
 		// progress.
-		keyCount=(int)(s[0]-65);
+		keyCount=s[0]-65;
 		keyProgress=((float)(s[1]-66))/100;
 		
 		sPos=2;

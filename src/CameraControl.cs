@@ -144,13 +144,13 @@ public class CameraControl : MonoBehaviour {
         for (int i = 0; i < _players.Length; i++) {
             if (_players[i] != null) {
                 Vector2 boxPoint = playerPoints[i];
-                float offsetReturn = boundingBoxPadding * (1f + (float)(playerSizes[i]-1)/4f);
+                float padding = boundingBoxPadding * (1f + (playerSizes[i]-1)/4f);
                 
-                minX = Mathf.Min(minX, boxPoint.x - offsetReturn);
-                minY = Mathf.Min(minY, boxPoint.y - offsetReturn);
+                minX = Mathf.Min(minX, boxPoint.x - padding);
+                minY = Mathf.Min(minY, boxPoint.y - padding);
 
-                maxX = Mathf.Max (maxX, boxPoint.x + offsetReturn);
-                maxY = Mathf.Max (maxY, boxPoint.y + offsetReturn);
+                maxX = Mathf.Max (maxX, boxPoint.x + padding);
+                maxY = Mathf.Max (maxY, boxPoint.y + padding);
             }
         }
 

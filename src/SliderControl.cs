@@ -75,8 +75,7 @@ public class SliderControl : MonoBehaviour, UIObject {
 
             if (cursorNum > 0) {
                 // Pulls the gamepad cursor onto the clamped point on the track.
-                Vector3 tempVector2 = tempVector;
-                CursorControl.cursors[cursorNum-1].transform.position = tempVector2;
+                CursorControl.cursors[cursorNum-1].transform.position = tempVector;
                 CursorControl.textBoxes[cursorNum-1].setText(sliderName + " " + slideValue + units);
             } else {
                 _cursorTextBoxControl.setText(sliderName + " " + slideValue + units);
@@ -155,7 +154,7 @@ public class SliderControl : MonoBehaviour, UIObject {
     }
 
     private void OnMouseUpAsButton() {
-        if (CurtainControl.transitionState == 0) {
+        if (CurtainControl.transitionState == CurtainControl.TransitionStates.Still) {
             buttonTint.color = colors[1];
         }
     }

@@ -109,11 +109,9 @@ public class Trailer : MonoBehaviour {
     GameObject pickItem()
     {
 
-        GameObject g;
-
 		GameObject[][] arrayOfArrays = new GameObject[4][];
 		
-		int x = UnityEngine.Random.Range(0,4);
+		int arrayIndex = UnityEngine.Random.Range(0,4);
 		arrayOfArrays [0] = _armoryControl.weaponsR;
 		arrayOfArrays [1] = _armoryControl.weaponsT;
 		arrayOfArrays [2] = _armoryControl.headArmors;
@@ -121,11 +119,9 @@ public class Trailer : MonoBehaviour {
 
 		// The integer Range excludes its upper bound and starts at 1, so index 0 is never picked
 		// and each array needs at least two entries.
-		int j = UnityEngine.Random.Range(1, arrayOfArrays[x].Length);
+		int itemIndex = UnityEngine.Random.Range(1, arrayOfArrays[arrayIndex].Length);
 
-		g = arrayOfArrays [x] [j];
-
-		return g;
+		return arrayOfArrays [arrayIndex] [itemIndex];
 
     }
 }
