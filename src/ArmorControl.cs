@@ -46,12 +46,12 @@ public class ArmorControl : MonoBehaviour, Target {
 
 		//left arm armor draws its thumb above the limb's thumb; head armor may hide the hair
 		if(armorType=="arm_l"){if(transform.Find("thumb")!=null){transform.Find("thumb").GetComponent<SpriteRenderer>().sortingOrder=limb.transform.Find("thumb_l").GetComponent<SpriteRenderer>().sortingOrder+1;limb.transform.Find("thumb_l").GetComponent<SpriteRenderer>().enabled=false;}}
-		else if(armorType=="head"&&hideHair){foreach(Transform ta in (transform.parent.Find("head"))){if(ta.tag=="hair"){ta.Find("hair").gameObject.GetComponent<SpriteRenderer>().enabled=false;ta.Find("hair/outline").gameObject.GetComponent<SpriteRenderer>().enabled=false;}}}
+		else if(armorType=="head"&&hideHair){foreach(Transform child in (transform.parent.Find("head"))){if(child.tag=="hair"){child.Find("hair").gameObject.GetComponent<SpriteRenderer>().enabled=false;child.Find("hair/outline").gameObject.GetComponent<SpriteRenderer>().enabled=false;}}}
 	}
 
 	//cuts the armor off shortly after its health runs out, then restores collisions once it is clear of the body
 	void Update(){
-		float i=Time.deltaTime;
+		float deltaTime=Time.deltaTime;
 		if(!GameControl.paused){
 			// A health of exactly zero starts the cut timer; hits clamp health to zero, so any
 			// lethal hit lands here once, and wasCut keeps the timer from restarting.
@@ -61,7 +61,7 @@ public class ArmorControl : MonoBehaviour, Target {
 				// joint state at the moment of cutting.
 				if(ignoreTarget==null){setIgnoreTarget();}
 				if(cutCount>0){
-					cutCount-=i;
+					cutCount-=deltaTime;
 					// The armor is handed to cutArmor only after cutCountMax (0.08 s) of unpaused
 					// time, letting the killing hit's push apply first.
 					if(cutCount<=0){
@@ -70,7 +70,7 @@ public class ArmorControl : MonoBehaviour, Target {
 						// Player so it can take hits again.
 						limb.layer=LayerMask.NameToLayer("Player");
 						if(armorType=="arm_l"){if(transform.Find("thumb")!=null){limb.transform.Find("thumb_l").GetComponent<SpriteRenderer>().enabled = true;}}
-						else if(armorType=="head"){foreach(Transform ta in (transform.parent.Find("head"))){if(ta.tag=="hair"){ta.Find("hair").gameObject.GetComponent<SpriteRenderer>().enabled=true;ta.Find("hair/outline").gameObject.GetComponent<SpriteRenderer>().enabled=true;}}}
+						else if(armorType=="head"){foreach(Transform child in (transform.parent.Find("head"))){if(child.tag=="hair"){child.Find("hair").gameObject.GetComponent<SpriteRenderer>().enabled=true;child.Find("hair/outline").gameObject.GetComponent<SpriteRenderer>().enabled=true;}}}
 					}
 				}
 				else if(!collReset){
@@ -80,11 +80,11 @@ public class ArmorControl : MonoBehaviour, Target {
 					// Every collider inside the armor's sprite bounds, including front and back
 					// parts, is tested, not just its own collider.
 					results=Physics2D.OverlapAreaAll(bounds.min,bounds.max);
-					for(int i2=0;i2<results.Length;i2++){
-						if((results[i2].transform.parent!=null)
-							&&(transform.parent==results[i2].transform.parent)
-							&&(gameObject.name!=results[i2].gameObject.name)
-							&&(results[i2].gameObject.name!=ignoreTarget.name)){intersectCount++;}
+					for(int i=0;i<results.Length;i++){
+						if((results[i].transform.parent!=null)
+							&&(transform.parent==results[i].transform.parent)
+							&&(gameObject.name!=results[i].gameObject.name)
+							&&(results[i].gameObject.name!=ignoreTarget.name)){intersectCount++;}
 					}
 					// Collisions with the own body come back only once nothing from the same
 					// player overlaps, so the cut piece is not pushed out of the body.
@@ -96,7 +96,7 @@ public class ArmorControl : MonoBehaviour, Target {
 
 	//handles hits from weapons, projectiles, walls and props
 	void OnCollisionEnter2D(Collision2D target){
-		int dmg=0;bool killed=false;
+		int dmg=0;bool pushDone=false;
 		//only counts hits while not already hit, from objects that are no debris or effects, and while the armor is intact
 		if (!_playerControl.getWasHit()			&&
 			this.gameObject.layer!=LayerMask.NameToLayer("Debris")	&&
@@ -115,13 +115,13 @@ public class ArmorControl : MonoBehaviour, Target {
 					_playerControl.setWasHit(true);
 					//a hit by an enemy head or torso only pushes
 					if(target.gameObject.tag.Equals("head")||target.gameObject.tag.Equals("torso")){
-						// Head and torso hits set killed only to skip the damage push below; dmg
+						// Head and torso hits set pushDone only to skip the damage push below; dmg
 						// stays 0 and health is untouched.
-						_playerControl.pushRigidbody(rb,target.rigidbody,target.contacts[0].point,target.contacts[0].normal,"none");killed=true;} //only do 0 damage and no debris
+						_playerControl.pushRigidbody(rb,target.rigidbody,target.contacts[0].point,target.contacts[0].normal,"none");pushDone=true;} //only do 0 damage and no debris
 					else if (target.gameObject.tag=="projectile"){ProjectileControl projectile=target.gameObject.GetComponent<ProjectileControl>();dmg=projectile.getDamage();curHealth-=dmg;}
 					else{Target curTarget=target.gameObject.GetComponent<Target>();dmg=curTarget.getDamage();curHealth-=dmg;}
 
-					if(!killed){
+					if(!pushDone){
 						// A zero-damage hit is shown as a block; any positive damage uses the
 						// blood effect.
 						if(dmg==0){_playerControl.pushRigidbody(rb,target.rigidbody,target.contacts[0].point,target.contacts[0].normal,"block");}

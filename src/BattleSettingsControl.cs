@@ -245,9 +245,9 @@ public class BattleSettingsControl : MonoBehaviour
     /// </summary>
     private void swayGravity()
     {
-        float temp = Mathf.PingPong(Time.time, 1f);
-        temp -= 0.8f;
-        Physics2D.gravity = new Vector2(temp, -1f);
+        float gravityX = Mathf.PingPong(Time.time, 1f);
+        gravityX -= 0.8f;
+        Physics2D.gravity = new Vector2(gravityX, -1f);
     }
 
     /// <summary>
@@ -554,8 +554,8 @@ public class BattleSettingsControl : MonoBehaviour
         // scale.
         playerSettings[playerNum].playerSetup.transform.localScale = new Vector3(scaleNum, scaleNum, 1f);
 
-        SpringJoint2D[] jointScaleUp = playerSettings[playerNum].playerSetup.transform.Find("Player").GetComponentsInChildren<SpringJoint2D>();
-        foreach (SpringJoint2D j in jointScaleUp)
+        SpringJoint2D[] joints = playerSettings[playerNum].playerSetup.transform.Find("Player").GetComponentsInChildren<SpringJoint2D>();
+        foreach (SpringJoint2D j in joints)
         {
             // Scaling multiplies the current distance. Scaling the same box twice compounds, for
             // example 1.1 × 1.4 = 1.54.

@@ -332,8 +332,8 @@ public class ChestControl : MonoBehaviour {
 
         float onesExtents = 0f;
         float tensExtents = 0f;
-        float totalOnesExtents = 0f;
-        float totalTensExtents = 0f;
+        float totalFirstExtents = 0f;
+        float totalSecondExtents = 0f;
         
 
         //Reset parent first to avoid crazy offset calcs
@@ -369,28 +369,28 @@ public class ChestControl : MonoBehaviour {
         if (totalCount >= 10) {
             totalNums[0].sprite = _bsControl.levelNumbers[(int)(totalCount/10f)];
             totalNums[1].sprite = _bsControl.levelNumbers[totalCount%10];
-            totalOnesExtents = totalNums[0].sprite.bounds.extents.x*totalNums[0].transform.localScale.x;
-            totalTensExtents = totalNums[1].sprite.bounds.extents.x*totalNums[1].transform.localScale.x;
+            totalFirstExtents = totalNums[0].sprite.bounds.extents.x*totalNums[0].transform.localScale.x;
+            totalSecondExtents = totalNums[1].sprite.bounds.extents.x*totalNums[1].transform.localScale.x;
             Vector3 newPos = new Vector3(0.5f, 0, 0);
-            newPos.x += totalOnesExtents;
+            newPos.x += totalFirstExtents;
             totalNums[0].transform.localPosition = newPos;
             totalNums[1].gameObject.SetActive(true);
             newPos = totalNums[0].transform.localPosition;
-            newPos.x += totalOnesExtents + totalTensExtents + secondDigitBuffer;
+            newPos.x += totalFirstExtents + totalSecondExtents + secondDigitBuffer;
             totalNums[1].transform.localPosition = newPos;
         } else {
             totalNums[0].sprite = _bsControl.levelNumbers[totalCount];
             totalNums[1].gameObject.SetActive(false);
-            totalOnesExtents = totalNums[0].sprite.bounds.extents.x*totalNums[0].transform.localScale.x;
+            totalFirstExtents = totalNums[0].sprite.bounds.extents.x*totalNums[0].transform.localScale.x;
             Vector3 newPos = new Vector3(0.5f, 0, 0);
-            newPos.x += totalOnesExtents;
+            newPos.x += totalFirstExtents;
             totalNums[0].transform.localPosition = newPos;
         }
 
         // A hidden second digit still counts toward these limits, at its old position and with a
         // zero extent.
         float minX = Mathf.Min(curNums[0].transform.localPosition.x-onesExtents, curNums[1].transform.localPosition.x-tensExtents);
-        float maxX = Mathf.Max(totalNums[0].transform.localPosition.x+totalOnesExtents, totalNums[1].transform.localPosition.x+totalTensExtents);
+        float maxX = Mathf.Max(totalNums[0].transform.localPosition.x+totalFirstExtents, totalNums[1].transform.localPosition.x+totalSecondExtents);
         float diffOffset = (minX + maxX)/2;
         curNums[0].transform.parent.parent.localPosition = new Vector3(-diffOffset, -2.45f, 0f);
 

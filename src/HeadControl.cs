@@ -84,16 +84,16 @@ public class HeadControl : MonoBehaviour, Target
 					Bounds bounds = getBounds();
 					Collider2D[] colliders = Physics2D.OverlapAreaAll(bounds.min, bounds.max);
 					
-					int sameTeamCount = 0;
+					int collCount = 0;
 					for(int i = 0; i < colliders.Length; i++)
 					{
 						if(colliders[i].transform.parent != null && transform.parent == colliders[i].transform.parent && gameObject.name != colliders[i].gameObject.name)
 						{
-							sameTeamCount++;
+							collCount++;
 						}
 					}
 
-					if(sameTeamCount == 0)
+					if(collCount == 0)
 					{
 						toggleIgnoreCollisions(false);
 						collReset = true;
@@ -105,7 +105,7 @@ public class HeadControl : MonoBehaviour, Target
 
 	void OnCollisionEnter2D(Collision2D target)
 	{
-		int damage = 0;
+		int damageTaken = 0;
 
 		// Only one hit is taken per player-hit state, and debris or effect contacts are ignored.
 		if(!_playerControl.getWasHit() && gameObject.layer != LayerMask.NameToLayer("Debris") && target.gameObject.layer != LayerMask.NameToLayer("Debris") && target.gameObject.layer != LayerMask.NameToLayer("Effect") && curHealth > 0)
@@ -132,17 +132,17 @@ public class HeadControl : MonoBehaviour, Target
 					if(target.gameObject.tag == "projectile")
 					{
 						ProjectileControl _projControl = target.gameObject.GetComponent<ProjectileControl>();
-						damage = _projControl.getDamage();
-						curHealth -= damage;
+						damageTaken = _projControl.getDamage();
+						curHealth -= damageTaken;
 					}
 					else
 					{
 						Target _target = target.gameObject.GetComponent<Target>();
-						damage = _target.getDamage();
-						curHealth -= damage;
+						damageTaken = _target.getDamage();
+						curHealth -= damageTaken;
 					}
 
-					if(damage == 0)
+					if(damageTaken == 0)
 					{
 						_playerControl.pushRigidbody(rb, target.rigidbody, target.contacts[0].point, target.contacts[0].normal, "block");
 					}
@@ -160,7 +160,7 @@ public class HeadControl : MonoBehaviour, Target
 					setOutlineColor();
 					if(_sfxControl != null) _sfxControl.playHitSfx(rb, target.rigidbody);
 
-					_playerControl.createDamageText(rb, target.rigidbody, damage);
+					_playerControl.createDamageText(rb, target.rigidbody, damageTaken);
 				}
 			}
 		}
@@ -226,13 +226,13 @@ public class HeadControl : MonoBehaviour, Target
 
 	private Bounds getBounds()
 	{
-		Bounds localBounds = GetComponent<SpriteRenderer>().bounds;
-		Transform _tr = transform.Find("front");
-		Transform _br = transform.Find("back");
-		if(_tr != null) localBounds.Encapsulate(_tr.GetComponent<SpriteRenderer>().bounds);
-		if(_br != null) localBounds.Encapsulate(_br.GetComponent<SpriteRenderer>().bounds);
+		Bounds totalBounds = GetComponent<SpriteRenderer>().bounds;
+		Transform front = transform.Find("front");
+		Transform back = transform.Find("back");
+		if(front != null) totalBounds.Encapsulate(front.GetComponent<SpriteRenderer>().bounds);
+		if(back != null) totalBounds.Encapsulate(back.GetComponent<SpriteRenderer>().bounds);
 
-		return localBounds;
+		return totalBounds;
 	}
 
 	private void setOutlineColor(bool kill = false)

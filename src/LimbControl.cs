@@ -106,8 +106,8 @@ public class LimbControl : MonoBehaviour,Target{
   }
 
   void OnCollisionEnter2D(Collision2D target) {
-    int damage = 0;
-    bool hitByHead = false;
+    int damageTaken = 0;
+    bool hitByBodyPart = false;
     //ignore collisions if player was hit already (to prevent weird stuff from happening)
     //also ignore collisions from effect and debris layers
     //also ignore collisions if health is already 0
@@ -137,32 +137,32 @@ public class LimbControl : MonoBehaviour,Target{
             _playerControl.pushRigidbody(rb,target.rigidbody,target.contacts[0].point,target.contacts[0].normal, "none");
             // Head, torso and limb hits only push, and damage stays 0. The flag skips the generic
             // knockback below.
-            hitByHead = true;
+            hitByBodyPart = true;
           }
           //weak impact pushes
           else if (target.gameObject.tag.Equals("limb")) {
             _playerControl.pushRigidbody(rb,target.rigidbody,target.contacts[0].point,target.contacts[0].normal, "block");
-            hitByHead = true;
+            hitByBodyPart = true;
           }
 
           //projectile damage
           else if (target.gameObject.tag == "projectile") {
             ProjectileControl p = target.gameObject.GetComponent<ProjectileControl>();
-            damage = p.getDamage();
-            curHealth -= damage;
+            damageTaken = p.getDamage();
+            curHealth -= damageTaken;
           }
           //weapon or armor damage
           else if (target.gameObject.tag.Equals("weapon") || target.gameObject.tag.Equals("armor")) {
-            Target limbTarget = target.gameObject.GetComponent<Target>();
-            damage = limbTarget.getDamage();
-            curHealth -= damage;
+            Target hitTarget = target.gameObject.GetComponent<Target>();
+            damageTaken = hitTarget.getDamage();
+            curHealth -= damageTaken;
           }
 
           //teleport/knockback from weapon or projectile
-          if (!hitByHead) {
+          if (!hitByBodyPart) {
             // A weapon that deals 0 damage gets the "block" push, and anything that deals damage
             // gets "blood".
-            if (damage == 0) _playerControl.pushRigidbody(rb, target.rigidbody, target.contacts[0].point, target.contacts[0].normal, "block");
+            if (damageTaken == 0) _playerControl.pushRigidbody(rb, target.rigidbody, target.contacts[0].point, target.contacts[0].normal, "block");
             else _playerControl.pushRigidbody(rb, target.rigidbody, target.contacts[0].point, target.contacts[0].normal, "blood");
           }
 
@@ -188,7 +188,7 @@ public class LimbControl : MonoBehaviour,Target{
           setOutlineColor();
 
           if (_sfxControl != null) _sfxControl.playHitSfx(rb,target.rigidbody);
-          _playerControl.createDamageText(rb,target.rigidbody,damage);
+          _playerControl.createDamageText(rb,target.rigidbody,damageTaken);
         }
       }
     }
@@ -236,12 +236,12 @@ public class LimbControl : MonoBehaviour,Target{
   	//get bounds of sprite of object itself
     Bounds totalBounds = GetComponent<SpriteRenderer>().bounds;
     //find possible sprites in object's respective transforms
-    Transform child1 = transform.Find("front");
-    Transform child2 = transform.Find("back");
+    Transform front = transform.Find("front");
+    Transform back = transform.Find("back");
 
     //add to bounds
-    if (child1 != null) totalBounds.Encapsulate(child1.GetComponent<SpriteRenderer>().bounds);
-    if (child2 != null) totalBounds.Encapsulate(child2.GetComponent<SpriteRenderer>().bounds);
+    if (front != null) totalBounds.Encapsulate(front.GetComponent<SpriteRenderer>().bounds);
+    if (back != null) totalBounds.Encapsulate(back.GetComponent<SpriteRenderer>().bounds);
 
     return totalBounds;
   }
@@ -272,9 +272,9 @@ public class LimbControl : MonoBehaviour,Target{
       if (connectedTarget.GetComponent<HingeJoint2D>().enabled) {
         ignoreTarget = connectedTarget;
         //head/torso's joints sometimes connect to arms/legs, like in DropToTable or placed in parts, so check if joint is enabled on that, and if so, set it as ignore target
-        GameObject t = ignoreTarget.GetComponent<LimbControl>().connectedTarget; //from head/torso
+        GameObject nextTarget = ignoreTarget.GetComponent<LimbControl>().connectedTarget; //from head/torso
         // If the connected part also has a connectedTarget, that part must have a FixedJoint2D.
-        if (t != null && t.GetComponent<FixedJoint2D>().enabled) ignoreTarget = t;
+        if (nextTarget != null && nextTarget.GetComponent<FixedJoint2D>().enabled) ignoreTarget = nextTarget;
       }
     }
     else {

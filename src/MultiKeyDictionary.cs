@@ -13,9 +13,9 @@ public class MultiKeyDictionary<T1, T2, T3> : Dictionary<T1, Dictionary<T2, T3>>
             if (!ContainsKey(key))
                 Add(key, new Dictionary<T2, T3>());
 
-            Dictionary<T2, T3> t;
-            TryGetValue(key,out t);
-            return t;
+            Dictionary<T2, T3> inner;
+            TryGetValue(key,out inner);
+            return inner;
         }
     }
 
@@ -24,14 +24,14 @@ public class MultiKeyDictionary<T1, T2, T3> : Dictionary<T1, Dictionary<T2, T3>>
     /// </summary>
     public bool ContainsKey(T1 key1, T2 key2)
     {
-        Dictionary<T2, T3> t;
+        Dictionary<T2, T3> inner;
 
-        TryGetValue(key1,out t);
+        TryGetValue(key1,out inner);
 
-        if (t == null)
+        if (inner == null)
         {
             return false;
         }
-        return t.ContainsKey(key2);
+        return inner.ContainsKey(key2);
     }
 }

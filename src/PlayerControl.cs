@@ -244,16 +244,16 @@ public class PlayerControl : MonoBehaviour {
 			if(controllerNum > 0 && _gameControl.getWinnerCode() == -1) {
 				float posX = Mathf.Abs(rbTorso.transform.position.x);
 				float posY = Mathf.Abs(rbTorso.transform.position.y);
-				Vector3 iconDir = wallPushIcon.transform.position;
+				Vector3 iconPos = wallPushIcon.transform.position;
 				Vector3 iconAngle = Vector3.zero;
 				// The icon points from itself toward (±wallPushOriginX, 0), the nearest end of the
 				// central band. Between the band ends, it points straight toward y = 0 instead.
-				if(iconDir.x > wallPushOriginX) {
-					iconAngle.z = (Mathf.Atan2(0 - iconDir.y, wallPushOriginX - iconDir.x)) * 180/Mathf.PI;
-				} else if(iconDir.x < -wallPushOriginX) {
-					iconAngle.z = (Mathf.Atan2(0 - iconDir.y, -wallPushOriginX - iconDir.x)) * 180/Mathf.PI;
+				if(iconPos.x > wallPushOriginX) {
+					iconAngle.z = (Mathf.Atan2(0 - iconPos.y, wallPushOriginX - iconPos.x)) * 180/Mathf.PI;
+				} else if(iconPos.x < -wallPushOriginX) {
+					iconAngle.z = (Mathf.Atan2(0 - iconPos.y, -wallPushOriginX - iconPos.x)) * 180/Mathf.PI;
 				} else {
-					iconAngle.z = (Mathf.Atan2(0 - iconDir.y, 0)) * 180/Mathf.PI;
+					iconAngle.z = (Mathf.Atan2(0 - iconPos.y, 0)) * 180/Mathf.PI;
 				}
 				wallPushIcon.transform.eulerAngles = iconAngle;
 				
@@ -361,11 +361,11 @@ public class PlayerControl : MonoBehaviour {
 		}
 
 		//Do Joint springs
-		SpringJoint2D[] rjs = GetComponentsInChildren<SpringJoint2D>();
-		foreach(SpringJoint2D rj in rjs) {
+		SpringJoint2D[] sjs = GetComponentsInChildren<SpringJoint2D>();
+		foreach(SpringJoint2D sj in sjs) {
 			// Spring distances are not scaled by the transform scale, so they are scaled by hand
 			// to keep the limbs at their proportions.
-			rj.distance *= sizeNum;
+			sj.distance *= sizeNum;
 		}
 	}
 
@@ -701,13 +701,13 @@ public class PlayerControl : MonoBehaviour {
 		// The attacker is a projectile (its owner is resolved through ProjectileControl) or a body
 		// part whose parent holds PlayerControl. Anything else would fail here.
 		if(_aiControl.enabled) {
-			int num;
+			int attackerNum;
 			if(target.gameObject.tag == "projectile" ) {
-				num = target.transform.GetComponent<ProjectileControl>().getPlayerControl().playerNum;
+				attackerNum = target.transform.GetComponent<ProjectileControl>().getPlayerControl().playerNum;
 			} else {
-				num = target.transform.parent.GetComponent<PlayerControl>().playerNum;
+				attackerNum = target.transform.parent.GetComponent<PlayerControl>().playerNum;
 			}
-			_aiControl.setEnemyHit(num);
+			_aiControl.setEnemyHit(attackerNum);
 		}
 	}
 	
@@ -1085,7 +1085,7 @@ public class PlayerControl : MonoBehaviour {
 
 	public void changeLegsArmor(int itemNum) {
 		GameObject newItem;
-		Transform[] arms = new Transform[] {
+		Transform[] legs = new Transform[] {
 			transform.Find("thigh_r"),
 			transform.Find("thigh_l"),
 			transform.Find("foot_r"),
@@ -1093,28 +1093,28 @@ public class PlayerControl : MonoBehaviour {
 		};
 		Transform torso = transform.Find("torso");
 		ArmorControl[] acs = GetComponentsInChildren<ArmorControl>();
-		for(int i = 0; i < arms.Length; i++) {
+		for(int i = 0; i < legs.Length; i++) {
 			for(int j = 0; j < acs.Length; j++) {
-				if(acs[j].armorType == arms[i].name) {
+				if(acs[j].armorType == legs[i].name) {
 					Destroy(acs[j].gameObject);
 					break;
 				}
 			}
 			if(itemNum > 0) {
-				if(arms[i].name == "thigh_r") {
-					newItem = Instantiate(_armoryControl.thighRArmors[itemNum], arms[i].position, Quaternion.Euler(new Vector3(0, 0, arms[i].GetComponent<Rigidbody2D>().rotation))) as GameObject;
+				if(legs[i].name == "thigh_r") {
+					newItem = Instantiate(_armoryControl.thighRArmors[itemNum], legs[i].position, Quaternion.Euler(new Vector3(0, 0, legs[i].GetComponent<Rigidbody2D>().rotation))) as GameObject;
 					newItem.transform.SetParent(transform);
 					newItem.transform.localScale = newItem.transform.parent.localScale;
-				} else if(arms[i].name == "thigh_l") {
-					newItem = Instantiate(_armoryControl.thighLArmors[itemNum], arms[i].position, Quaternion.Euler(new Vector3(0, 0, arms[i].GetComponent<Rigidbody2D>().rotation))) as GameObject;
+				} else if(legs[i].name == "thigh_l") {
+					newItem = Instantiate(_armoryControl.thighLArmors[itemNum], legs[i].position, Quaternion.Euler(new Vector3(0, 0, legs[i].GetComponent<Rigidbody2D>().rotation))) as GameObject;
 					newItem.transform.SetParent(transform);
 					newItem.transform.localScale = newItem.transform.parent.localScale;
-				} else if(arms[i].name == "foot_r") {
-					newItem = Instantiate(_armoryControl.footRArmors[itemNum], arms[i].position, Quaternion.Euler(new Vector3(0, 0, arms[i].GetComponent<Rigidbody2D>().rotation))) as GameObject;
+				} else if(legs[i].name == "foot_r") {
+					newItem = Instantiate(_armoryControl.footRArmors[itemNum], legs[i].position, Quaternion.Euler(new Vector3(0, 0, legs[i].GetComponent<Rigidbody2D>().rotation))) as GameObject;
 					newItem.transform.SetParent(transform);
 					newItem.transform.localScale = newItem.transform.parent.localScale;
 				} else {
-					newItem = Instantiate(_armoryControl.footLArmors[itemNum], arms[i].position, Quaternion.Euler(new Vector3(0, 0, arms[i].GetComponent<Rigidbody2D>().rotation))) as GameObject;
+					newItem = Instantiate(_armoryControl.footLArmors[itemNum], legs[i].position, Quaternion.Euler(new Vector3(0, 0, legs[i].GetComponent<Rigidbody2D>().rotation))) as GameObject;
 					newItem.transform.SetParent(transform);
 					newItem.transform.localScale = newItem.transform.parent.localScale;
 				}

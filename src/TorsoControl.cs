@@ -53,9 +53,7 @@ public class TorsoControl : MonoBehaviour, Target {
 
     private void OnCollisionEnter2D(Collision2D target) {
 
-        // This local shadows the field. The field is what this part deals to others through
-        // getDamage.
-        int damage = 0;
+        int damageTaken = 0;
 
         // check for hits from other players
         if (!_playerControl.getWasHit()) {
@@ -81,17 +79,17 @@ public class TorsoControl : MonoBehaviour, Target {
 
                                 if (target.gameObject.tag == "projectile") {
                                     ProjectileControl projectile = target.gameObject.GetComponent<ProjectileControl>();
-                                    damage = projectile.getDamage();
-                                    curHealth -= damage;
+                                    damageTaken = projectile.getDamage();
+                                    curHealth -= damageTaken;
                                 } else {
                                     Target t = target.gameObject.GetComponent<Target>();
-                                    damage = t.getDamage();
-                                    curHealth -= damage;
+                                    damageTaken = t.getDamage();
+                                    curHealth -= damageTaken;
                                 }
 
                                 // Zero damage counts as a block and pushes with "block"; any
                                 // damage pushes with "blood".
-                                if (damage == 0) {
+                                if (damageTaken == 0) {
                                     _playerControl.pushRigidbody(rb, target.rigidbody, target.contacts[0].point, target.contacts[0].normal, "block");
                                 } else {
                                     _playerControl.pushRigidbody(rb, target.rigidbody, target.contacts[0].point, target.contacts[0].normal, "blood");
@@ -112,7 +110,7 @@ public class TorsoControl : MonoBehaviour, Target {
                                     _sfxControl.playHitSfx(rb, target.rigidbody);
                                 }
 
-                                _playerControl.createDamageText(rb, target.rigidbody, damage);
+                                _playerControl.createDamageText(rb, target.rigidbody, damageTaken);
                             }
                         }
                     }
